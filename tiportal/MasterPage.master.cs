@@ -48,7 +48,7 @@ public partial class MasterPage : System.Web.UI.MasterPage
         // file's ref attributes.
         strPageName = "~" + strPageName;
 
-        string  strPhysPath = HostingEnvironment.ApplicationPhysicalPath.ToLower();
+        string  strPhysPath = HostingEnvironment.ApplicationPhysicalPath;
         XmlDocument xdocMenus = (XmlDocument) this.Session ["xdocMenus"];
 
         // The validated menu document is loaded once per session, so later edits to the file only

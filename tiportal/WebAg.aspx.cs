@@ -21,9 +21,9 @@ public partial class WebAg : System.Web.UI.Page
         jsFunc.Append("'resizable=yes,scrollbars=yes,status=no,toolbar=no,directories=no,menubar=no,");
         jsFunc.Append ("width=450,height=250,left=100,top=100');   ");
         jsFunc.Append("if (!win) alert('" + Resources.tiportal.Form_PopupBlockedMes + "');   ");
-        // Cuts the last 10 characters of the current URL and appends default.aspx, so this relies
-        // on the page name being exactly 10 characters long, as "webag.aspx" is.
-        jsFunc.Append ("loc_len = location.href.length;   location.href = location.href.substring(0, loc_len - 10) + 'default.aspx'; ");
+        // Cuts the last 10 characters of the current URL and appends Default.aspx, so this relies
+        // on the page name being exactly 10 characters long, as "WebAg.aspx" is.
+        jsFunc.Append ("loc_len = location.href.length;   location.href = location.href.substring(0, loc_len - 10) + 'Default.aspx'; ");
         this.Page.ClientScript.RegisterStartupScript (this.GetType(), "LoadWinFunc", jsFunc.ToString(), true);
     }
 }

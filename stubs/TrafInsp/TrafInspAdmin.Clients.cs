@@ -1,0 +1,15 @@
+// Stand-in for the TrafInsp gateway service: clients' state, cash, the billing and proxy logs and
+// the MIME list (see TrafInspAdmin.cs).
+using System;
+
+namespace TrafInsp
+{
+    public partial class TrafInspAdmin
+    {
+        public object APIGetUserState(string user) { throw new NotImplementedException(); }
+        public void APISetUserState(string user, double cash, int condition, string operatorName, string note) { throw new NotImplementedException(); }
+        string ProxyLogXml(DateTime from, DateTime to, string user) { throw new NotImplementedException(); }
+        string BillingLogXml(DateTime from, DateTime to, string user) { throw new NotImplementedException(); }
+        string MimeListXml() { throw new NotImplementedException(); }
+    }
+}

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="Logoff.aspx.cs" Inherits="Logoff" %>
