@@ -1,5 +1,5 @@
-// Stand-in for the TrafInsp gateway service: clients' state, cash, the billing and proxy logs and
-// the MIME list (see TrafInspAdmin.cs).
+// Stand-in for the TrafInsp gateway service: clients' state and cash, and the billing log (see
+// TrafInspAdmin.cs).
 using System;
 
 namespace TrafInsp
@@ -8,8 +8,6 @@ namespace TrafInsp
     {
         public object APIGetUserState(string user) { throw new NotImplementedException(); }
         public void APISetUserState(string user, double cash, int condition, string operatorName, string note) { throw new NotImplementedException(); }
-        string ProxyLogXml(DateTime from, DateTime to, string user) { throw new NotImplementedException(); }
         string BillingLogXml(DateTime from, DateTime to, string user) { throw new NotImplementedException(); }
-        string MimeListXml() { throw new NotImplementedException(); }
     }
 }
