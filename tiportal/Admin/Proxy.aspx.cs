@@ -98,11 +98,13 @@ public partial class Admin_Proxy : System.Web.UI.Page
             }
 
             // Without a chosen client there is nothing to report, so user info and the log are
-            // loaded only when UserID is set.
+            // loaded only when UserID is set; the log also needs dates the validators accept.
             if (UserID != "" && UserID != null)
             {
                 BindUserInfo();
-                ShowRep();
+                Page.Validate();
+                if (Page.IsValid)
+                    ShowRep();
             }
             
             ProxyFormTitle.Text = Resources.tiportal.Form_ProxyFormTitle;
