@@ -56,10 +56,10 @@ public partial class Admin_addgroup : System.Web.UI.Page
                 this.pnlBillProp.GroupingText = Resources.tiportal.AddUser_BillTrafTypeText;
                 lblBillDef.Text = Resources.tiportal.AddUser_BillDefaultText + ":";
                 rblBillType.Items.Clear();
-                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeInText, APITraffBillType.apibilltrinput.ToString()));
-                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeOutText, APITraffBillType.apibilltroutput.ToString()));
-                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeSummText, APITraffBillType.apibilltrsummary.ToString()));
-                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeMaxText, APITraffBillType.apibilltrmaximum.ToString()));
+                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeInText, nameof(APITraffBillType.APITraffBillTypeIn)));
+                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeOutText, nameof(APITraffBillType.APITraffBillTypeOut)));
+                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeSummText, nameof(APITraffBillType.APITraffBillTypeSumm)));
+                rblBillType.Items.Add(new ListItem(Resources.tiportal.AddUser_BillTypeMaxText, nameof(APITraffBillType.APITraffBillTypeMax)));
                 lblUnit.Text = Resources.tiportal.Rep_UnitText + ":";
                 lblPrice.Text = Resources.tiportal.AdminMonitor_HeaderPrice + ":";
                 lblTrafEx.Text = Resources.tiportal.UserDefault_TarExTitle + ":";

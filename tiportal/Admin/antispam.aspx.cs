@@ -6,14 +6,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-public class Admin_antispam : System.Web.UI.Page
+public partial class Admin_antispam : System.Web.UI.Page
 {
-    protected Label lblNoInfo;
-    protected HyperLink hlSpamLetters;
-    protected Label lblSpamLetters;
-    protected HyperLink hlSpamRules;
-    protected Label lblSpamRules;
-
     protected void Page_Load(object sender, EventArgs e)
     {
         // The title is set on every request, including postbacks and for non-admins.
