@@ -400,6 +400,13 @@ public partial class Admin_spamrules : System.Web.UI.Page
         {
             SelCmd = UCmd.Select;
         }
+        // Mono's grid reads the argument of a Select command as a row index, so the Edit and
+        // Delete buttons carry their own command name and select their row here.
+        if (SelCmd != UCmd.Select)
+        {
+            gvLst.SelectedIndex = ((GridViewRow)((Control)e.CommandSource).NamingContainer).RowIndex;
+            gvLst_SelectedIndexChanged(sender, e);
+        }
     }
 
     protected void SetInfo(string strInfo)
