@@ -317,6 +317,7 @@ public partial class Admin_Billing : System.Web.UI.Page
         }
         // The totals are recomputed on every rebuild while the checkbox is set. Summary relies on
         // the rows just added, in the same order as the list items.
+        TIPortal.TiUtil.WriteCookieXmlString(Response, "Bill", "cbCalcSumm", cbCalcSumm.Checked.ToString());
         if (cbCalcSumm.Checked)
             Summary();
 }

@@ -13,7 +13,7 @@ namespace TIPortal {
 		/// Reads several client attributes in one server call; the result is cast to an object
 		/// array.
 		/// </summary>
-		public static object[] GetAttr(string strClient, string[] strAttrArr) {
+		public static object[] GetAttr(string strClient, params string[] strAttrArr) {
 			ITrafInspAdmin TI = TIIdentity.Current.TIService();
 			return (object[])TI.APIGetAttr(APIObjectType.APIObjectTypeClient, strClient, strAttrArr);
 		}
