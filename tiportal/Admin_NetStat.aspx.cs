@@ -20,22 +20,6 @@ using TrafInsp;
 
 public partial class Admin_NetStat : System.Web.UI.Page
 {
-    protected ASP.global_asax ApplicationInstance
-    {
-        get
-        {
-            return this.Context.ApplicationInstance as ASP.global_asax;
-        }
-    }
-
-    protected System.Web.Profile.DefaultProfile Profile
-    {
-        get
-        {
-            return this.Context.Profile as System.Web.Profile.DefaultProfile;
-        }
-    }
-
     #region constants
     const string svTable = "svTable";
     const string svGisto = "svGisto";
@@ -228,8 +212,7 @@ public partial class Admin_NetStat : System.Web.UI.Page
         BindMaxValues(ResultXMLstring);
         TextReader tr = new StringReader(ResultXMLstring);
         DataSet ds = new DataSet();
-        if (dv == null)
-            dv = new DataView();
+        dv = new DataView();
         ds.ReadXml((TextReader)tr);
       
         // The service reply is read as a DataSet whose fourth table holds the per-connection rows;
@@ -350,6 +333,8 @@ public partial class Admin_NetStat : System.Web.UI.Page
             else
                 dsRepNetStat.Data = @"<?xml version=""1.0"" standalone=""yes"" ?><Root />";
             dsRepNetStat.DataBind();
+            // Mono's grid keeps the rows of its first select (OnInit) unless its source is set anew.
+            gvRepNetStat.DataSourceID = dsRepNetStat.ID;
             gvRepNetStat.DataBind();
         }
         else if (gsView.Value == svGisto)
@@ -422,7 +407,7 @@ public partial class Admin_NetStat : System.Web.UI.Page
                     // Checked scale keeps one axis for every page, based on the overall maximum in
                     // the chosen unit, with headroom added by FloorMax.
                     ulong ulM = GetMax();
-                    TIPortal.TiUtil.GetUnit(ulM, ref ulfactor);
+                    TIPortal.TiUtil.GetUnit(ulM, out ulfactor);
                     dMaxX = (double)ulM / ulfactor;
                     dMaxXFloor = FloorMax(dMaxX);
                     this.divNavBarG.Visible = true;
@@ -523,23 +508,23 @@ public partial class Admin_NetStat : System.Web.UI.Page
             switch (this.ddListSort.SelectedIndex)
             {
                 case 0:
-                    strUnit = TiUtil.GetUnit(ulMaxRx, ref ulfactor);
+                    strUnit = TiUtil.GetUnit(ulMaxRx, out ulfactor);
                     break;
                 case 1:
-                    strUnit = TiUtil.GetUnit(ulMaxTx, ref ulfactor);
+                    strUnit = TiUtil.GetUnit(ulMaxTx, out ulfactor);
                     break;
                 case 2:
                     ulong ulMaxSum = GetMaxSum(ulMaxRx, ulMaxTx);
-                    strUnit = TiUtil.GetUnit(ulMaxSum, ref ulfactor);
+                    strUnit = TiUtil.GetUnit(ulMaxSum, out ulfactor);
                     break;
                 case 3:
-                    strUnit = TiUtil.GetUnit(ulMaxRx > ulMaxTx ? ulMaxRx : ulMaxTx, ref ulfactor);
+                    strUnit = TiUtil.GetUnit(ulMaxRx > ulMaxTx ? ulMaxRx : ulMaxTx, out ulfactor);
                     break;
             }
         }
         else
         {
-            strUnit = TiUtil.GetUnit(ulMaxRx > ulMaxTx ? ulMaxRx : ulMaxTx, ref ulfactor);
+            strUnit = TiUtil.GetUnit(ulMaxRx > ulMaxTx ? ulMaxRx : ulMaxTx, out ulfactor);
         }
         return strUnit;
     }
@@ -590,6 +575,100 @@ public partial class Admin_NetStat : System.Web.UI.Page
             }
         }
         return ulMax;
+    }
+
+    /// <summary>
+    /// The value a row is drawn with for the chosen sort: Rx, Tx, their sum or the larger of
+    /// them, in the unit chosen by ShowRep.
+    /// </summary>
+    private double GetSortValue(DataRow row)
+    {
+        double dRx = double.Parse((string)row["NetStatLog_Rx"]);
+        double dTx = double.Parse((string)row["NetStatLog_Tx"]);
+        double dVal;
+        switch (ddListSort.SelectedIndex)
+        {
+            case 1:
+                dVal = dTx;
+                break;
+            case 2:
+                dVal = dRx + dTx;
+                break;
+            case 3:
+                dVal = dRx > dTx ? dRx : dTx;
+                break;
+            default:
+                dVal = dRx;
+                break;
+        }
+        return dVal / ulfactor;
+    }
+
+    /// <summary>
+    /// Draws a chart of the rows ShowRep left in dv: on ccCSG the histogram of the current page
+    /// (rows iStartElem to iEndElem), on one scale for every page (dMaxXFloor) when cbScale is
+    /// checked; on ccCSD the pie of the first iEndElem rows. With no rows the pane stays empty.
+    /// </summary>
+    protected void OnRenderGisto(ZedGraphWeb webObject, Graphics g, ZedGraph.MasterPane pane)
+    {
+        ZedGraph.GraphPane myPane = pane[0];
+        myPane.Title.Text = Resources.tiportal.MasterMenu_AdminNetStat + strComma + ddListSort.SelectedItem.Text;
+        myPane.Legend.IsVisible = false;
+        if (dv == null || dv.Table == null || iEndElem <= iStartElem)
+            return;
+
+        DataRow[] rows = dv.Table.Select();
+        if (webObject == ccCSD)
+        {
+            Color[] aColors = { Color.Blue, Color.Red, Color.Green, Color.Orange, Color.Purple,
+                                Color.Teal, Color.Magenta, Color.Olive, Color.Navy, Color.Maroon };
+            for (int i = 0; i < iEndElem; i++)
+            {
+                ZedGraph.PieItem slice = myPane.AddPieSlice(GetSortValue(rows[i]), aColors[i % aColors.Length], 0.0,
+                    (string)rows[i]["HostInfo"] + strSpace + (string)rows[i]["NetStatLog_Object"]);
+                slice.Fill = new ZedGraph.Fill(aColors[i % aColors.Length]);
+                slice.LabelType = ZedGraph.PieLabelType.Name_Percent;
+            }
+            return;
+        }
+
+        Color clr;
+        switch (ddListSort.SelectedIndex)
+        {
+            case 1:
+                clr = Color.Red;
+                break;
+            case 2:
+                clr = Color.Green;
+                break;
+            case 3:
+                clr = Color.Orange;
+                break;
+            default:
+                clr = Color.Blue;
+                break;
+        }
+        double[] aValues = new double[iEndElem - iStartElem];
+        string[] aLabels = new string[iEndElem - iStartElem];
+        for (int i = iStartElem; i < iEndElem; i++)
+        {
+            aValues[i - iStartElem] = GetSortValue(rows[i]);
+            aLabels[i - iStartElem] = (string)rows[i]["HostInfo"] + "\n" + (string)rows[i]["NetStatLog_Object"];
+        }
+        ZedGraph.BarItem bar = myPane.AddBar(string.Empty, null, aValues, clr);
+        bar.Bar.Fill = new ZedGraph.Fill(clr);
+        myPane.XAxis.Type = ZedGraph.AxisType.Text;
+        myPane.XAxis.Scale.TextLabels = aLabels;
+        myPane.XAxis.Scale.FontSpec.Size = 8;
+        myPane.XAxis.Title.Text = Resources.tiportal.Rep_Host;
+        myPane.YAxis.Title.Text = strUnit;
+        // One scale for every page: the axis ends at the overall maximum with FloorMax's headroom.
+        if (cbScale.Checked && dMaxXFloor > 0)
+        {
+            myPane.YAxis.Scale.Min = 0;
+            myPane.YAxis.Scale.Max = dMaxXFloor;
+        }
+        ZedGraph.BarItem.CreateBarLabels(myPane, false, Resources.tiportal.CurFormatString);
     }
 
     protected void SetExtCount(TrafInsp.APIListType ExtCountType)
