@@ -612,10 +612,10 @@ public partial class Admin_NetStat : System.Web.UI.Page
     protected void OnRenderGisto(ZedGraphWeb webObject, Graphics g, ZedGraph.MasterPane pane)
     {
         ZedGraph.GraphPane myPane = pane[0];
-        myPane.Title.Text = Resources.tiportal.MasterMenu_AdminNetStat + strComma + ddListSort.SelectedItem.Text;
         myPane.Legend.IsVisible = false;
         if (dv == null || dv.Table == null || iEndElem <= iStartElem)
             return;
+        myPane.Title.Text = Resources.tiportal.MasterMenu_AdminNetStat + strComma + ddListSort.SelectedItem.Text;
 
         DataRow[] rows = dv.Table.Select();
         if (webObject == ccCSD)

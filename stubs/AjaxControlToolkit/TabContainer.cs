@@ -1,5 +1,5 @@
 // Stand-in for the AjaxControlToolkit TabContainer, written from the callers in this site. It renders
-// a row of tab headers and the active panel only; a click on an enabled header posts back
+// a row of tab headers and every panel, the inactive ones hidden; a click on an enabled header posts back
 // (__EVENTTARGET = the container's UniqueID, __EVENTARGUMENT = the tab's index), the container makes
 // that tab active and raises ActiveTabChanged. The active tab is kept in control state.
 using System;
@@ -203,10 +203,15 @@ namespace AjaxControlToolkit
             }
             writer.RenderEndTag();
 
+            // Every panel is in the page, so its fields post back; only the active one shows.
             writer.AddAttribute(HtmlTextWriterAttribute.Class, "tab_body");
             writer.RenderBeginTag(HtmlTextWriterTag.Div);
-            if (active != null)
-                active.RenderControl(writer);
+            for (int i = 0; i < tabs.Count; i++)
+            {
+                if (tabs[i] != active)
+                    tabs[i].Style[HtmlTextWriterStyle.Display] = "none";
+                tabs[i].RenderControl(writer);
+            }
             writer.RenderEndTag();
         }
     }
