@@ -29,23 +29,25 @@ namespace TIPortal.Tests
         }
 
         [Fact]
-        public void TIClientSeesHomeAndExitButNoAdminMenu()
+        public void TIClientSeesHomeWithTheAgentAndExitButNoAdminMenu()
         {
             var items = MenuItems(site.SignedOn("ivanov").Get("Default.aspx"));
-            Assert.Equal(new[] { "Home", "Sign off" }, items);
+            Assert.Equal(new[] { "Home", "Agent", "Sign off" }, items);
         }
 
-        [Fact]
-        public void AdministratorSeesEveryAdminPageWithTheCurrentOneSelected()
+        [Theory]
+        [InlineData("Admin/events.aspx", "events.aspx")]
+        [InlineData("Admin/shedule.aspx", "reports.aspx")] // a page entry names its menu node
+        public void AdministratorSeesEveryAdminPageWithTheCurrentOneSelected(string path, string selectedRef)
         {
-            var page = site.SignedOn("admin").Get("Admin/events.aspx");
+            var page = site.SignedOn("admin").Get(path);
             var items = MenuItems(page);
             foreach (var name in new[] { "Home", "Administration", "Traffic report", "Proxy log", "Client proxy log", "Current connections",
                 "Billing", "Add cash", "Add group", "Send message", "Events", "Anti-spam", "Spam letters", "Spam rules", "Sign off" })
                 Assert.Contains(name, items);
             var selected = Regex.Matches(page.Html, "<a [^>]*class=\"[^\"]*selectednode[^\"]*\" href=\"([^\"]*)\"");
             Assert.Single(selected);
-            Assert.Equal("events.aspx", selected[0].Groups[1].Value);
+            Assert.Equal(selectedRef, selected[0].Groups[1].Value);
         }
 
         [Fact]
