@@ -89,6 +89,15 @@ namespace TIPortal.Tests
             Assert.Equal(expected.OrderBy(x => x), reached.OrderBy(x => x));
         }
 
+        [Fact]
+        public void MessageToTheSessionsClientPreselectsIt()
+        {
+            var b = site.SignedOn("admin");
+            b.PostBack(b.Get("Admin/Add_cash.aspx"), new() { [P + "ddlFChAbon"] = "{A0000000-0000-0000-0000-000000000002}", [P + "btnChoose"] = "Select" });
+            var page = b.Get("Admin/sendmsg.aspx?action=client");
+            Assert.Matches("<option selected=\"selected\" value=\"\\{A0000000-0000-0000-0000-000000000002\\}\">petrov<", page.Html);
+        }
+
         static List<(string Icon, DateTime Time, string Descr)> EventRows(Page p) =>
             Regex.Matches(p.Html, "<td><img src=\"([^\"]*)\" /></td><td>([^<]*)</td><td align=\"left\">([^<]*)</td>")
                 .Select(m => (m.Groups[1].Value, DateTime.Parse(m.Groups[2].Value, CultureInfo.GetCultureInfo("en-US")), m.Groups[3].Value)).ToList();

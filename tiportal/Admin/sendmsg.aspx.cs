@@ -13,10 +13,10 @@ public partial class Admin_sendmsg : System.Web.UI.Page
             // Runs only on the first load: preselects the client stored in session when the page
             // is opened with action=client, so a later postback keeps whatever the admin picked
             // instead.
-            if (Request.QueryString["action"] == "client" && (string)Session["ClientName"] != null)
+            if (Request.QueryString["action"] == "client" && (string)Session["ClientGUID"] != null)
             {
-                string cname = (string)Session["ClientName"];
-                ListItem item = ddlUser.Items.FindByText(cname);
+                string cname = (string)Session["ClientGUID"];
+                ListItem item = ddlUser.Items.FindByValue(cname);
                 if (item != null)
                 {
                     // The group is selected first; the client list filled in OnInit comes from the
