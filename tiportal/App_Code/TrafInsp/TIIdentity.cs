@@ -17,12 +17,12 @@ namespace TrafInsp {
 			Administrator
 		}
 
-		public class APIObjectTypes {
-			public const int TypeUser = (int)APIObjectType.APIObjectTypeClient;
+		public enum APIObjectTypes {
+			TypeUser = (int)APIObjectType.APIObjectTypeClient
 		}
 
-		public class APIListTypes {
-			public const int TypeUserGroups = (int)APIListType.APIListTypeUserGroup;
+		public enum APIListTypes {
+			TypeUserGroups = (int)APIListType.APIListTypeUserGroup
 		}
 
 		private string _LoginName;
