@@ -26,7 +26,6 @@ http {
       fastcgi_pass 127.0.0.1:$PORTAL_FCGI_PORT;
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
-      fastcgi_param PATH_INFO \$uri;
     }
   }
 }

@@ -39,7 +39,7 @@ public partial class MasterPage : System.Web.UI.MasterPage
         CopyRight.Text = Resources.tiportal.CopyRight;
 
         string  strApplPath = HostingEnvironment.ApplicationVirtualPath.ToLower();
-        strPageName = this.Request.ServerVariables["PATH_INFO"];
+        strPageName = this.Request.Path;
         // The application path is lower-cased, so the prefix is only stripped when the request
         // path uses the same case.
         if (strPageName.StartsWith (strApplPath) == true)

@@ -97,13 +97,13 @@ namespace TIPortal.Tests
             var b = site.SignedOn("admin");
             var page = b.Get("Admin/Billing.aspx");
             Assert.Contains(">Groups:<", page.Html);
-            Assert.Contains("__doPostBack(&#39;ctl00$ContentPlaceHolder1$Sales&#39;", page.Html);
+            Assert.Contains("id=\"ctl00_ContentPlaceHolder1_Sales\" href=\"javascript:", page.Html);
 
             page = b.PostBack(page, null, P + "Office");
             Assert.Contains(">Group: Office<", page.Html);
-            Assert.Contains("$ivanov&#39;", page.Html);
-            Assert.Contains("$petrov&#39;", page.Html);
-            Assert.DoesNotContain("$sidorov&#39;", page.Html);
+            Assert.Contains("id=\"ctl00_ContentPlaceHolder1_ivanov\"", page.Html);
+            Assert.Contains("id=\"ctl00_ContentPlaceHolder1_petrov\"", page.Html);
+            Assert.DoesNotContain("id=\"ctl00_ContentPlaceHolder1_sidorov\"", page.Html);
 
             page = b.PostBack(page, null, P + "ivanov");
             Assert.Contains(">Client: ivanov<", page.Html);

@@ -32,6 +32,9 @@ namespace TIPortal.Tests
             this.baseUrl = new Uri(baseUrl);
             http = new HttpClient(new HttpClientHandler { CookieContainer = cookies }) { Timeout = TimeSpan.FromMinutes(3) };
             noRedirect = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false }) { Timeout = TimeSpan.FromMinutes(3) };
+            // A current browser, which the pages render for with their client scripts.
+            foreach (var c in new[] { http, noRedirect })
+                c.DefaultRequestHeaders.UserAgent.ParseAdd("Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36");
         }
 
         public Page Get(string path, bool follow = true) => Send(new HttpRequestMessage(HttpMethod.Get, new Uri(baseUrl, path)), follow);
