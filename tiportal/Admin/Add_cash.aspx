@@ -55,8 +55,8 @@
         <tr>
             <td><asp:Label ID="NoteTitle" runat="server" /></td>
             <td>
-                <textarea id="AdmNote" runat="server" rows="3" cols="40"></textarea><br />
-                <asp:Label ID="InfoComText" runat="server" /> <asp:Label ID="CharRem" runat="server" />
+                <textarea id="AdmNote" runat="server" rows="3" cols="40" maxlength="255" onkeyup="document.getElementById('NoteLen').value = 255 - this.value.length;"></textarea><br />
+                <asp:Label ID="InfoComText" runat="server" />. <asp:Label ID="CharRem" runat="server" /> <input id="NoteLen" type="text" size="4" readonly="readonly" value="255" />
             </td>
         </tr>
         <tr>
