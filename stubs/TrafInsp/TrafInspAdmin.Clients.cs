@@ -118,13 +118,5 @@ namespace TrafInsp
                 return XmlDecl + root.OuterXml;
             }
         }
-
-        static XmlElement ClientOrThrow(string user)
-        {
-            XmlElement c = Client(user);
-            if (c == null)
-                throw new ArgumentException("No such client: " + user);
-            return c;
-        }
     }
 }

@@ -46,14 +46,7 @@ namespace TrafInsp
         {
             lock (sync)
             {
-                string to = "everyone";
-                if (user != null)
-                {
-                    XmlElement c = Client(user);
-                    if (c == null)
-                        throw new ArgumentException("No such client: " + user);
-                    to = c.GetAttribute("User_DisplayName");
-                }
+                string to = user == null ? "everyone" : ClientOrThrow(user).GetAttribute("User_DisplayName");
                 XmlElement ev = data.CreateElement("Event");
                 ev.SetAttribute("Type", "1");
                 ev.SetAttribute("Descr", "Popup message to " + to + ": " + message);

@@ -19,14 +19,7 @@ namespace TrafInsp
         {
             lock (sync)
             {
-                string guid = null;
-                if (!string.IsNullOrEmpty(user))
-                {
-                    XmlElement c = Client(user);
-                    if (c == null)
-                        throw new ArgumentException("No such client: " + user);
-                    guid = c.GetAttribute("User_GUID");
-                }
+                string guid = string.IsNullOrEmpty(user) ? null : ClientOrThrow(user).GetAttribute("User_GUID");
                 XmlDocument doc = new XmlDocument();
                 XmlElement root = doc.CreateElement("ProxyLog");
                 root.SetAttribute("From", Inv(from));

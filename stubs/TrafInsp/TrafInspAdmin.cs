@@ -119,6 +119,14 @@ namespace TrafInsp
             return Find("/TrafInsp/Clients/Client[@User_GUID=$0 or @User_DisplayName=$0]", user);
         }
 
+        protected static XmlElement ClientOrThrow(string user)
+        {
+            XmlElement c = Client(user);
+            if (c == null)
+                throw new ArgumentException("No such client: " + user);
+            return c;
+        }
+
         protected static XmlElement Group(string guid)
         {
             return Find("/TrafInsp/Groups/Group[@GUID=$0]", guid);
