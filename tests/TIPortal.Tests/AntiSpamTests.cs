@@ -89,7 +89,7 @@ namespace TIPortal.Tests
             Regex.Matches(p.Html, "<tr( class=\"aspNetDisabled\")?( style=\"font-weight:bold;\")?>\\s*<td[^>]*><a [^>]*>([^<]*)</a></td><td[^>]*>([^<]*)</td><td[^>]*><img [^>]*src=\"[^\"]*/(\\w+)\\.gif\"")
                 .Select(m => (m.Groups[2].Success ? "*" : "") + m.Groups[3].Value + "|" + m.Groups[4].Value + "|" + m.Groups[5].Value).ToList();
 
-        static string Info(Page p) => Regex.Match(p.Html, "id=\"ctl00_ContentPlaceHolder1_lblNoInfo\"[^>]*>([^<]*)<").Groups[1].Value;
+        static string Info(Page p) => p.Text("lblNoInfo");
 
         static Page AddRule(Browser b, Page page, string expr, Dictionary<string, string> fields = null)
         {

@@ -15,6 +15,9 @@ namespace TIPortal.Tests
         public string Html;
         public Uri Location;
         public override string ToString() => Html;
+
+        /// <summary>The text a control of the page's content shows, by its ID, as a Label renders it.</summary>
+        public string Text(string id) => Regex.Match(Html, "id=\"ctl00_ContentPlaceHolder1_" + id + "\"[^>]*>([^<]*)<").Groups[1].Value;
     }
 
     /// <summary>

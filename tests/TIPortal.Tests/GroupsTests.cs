@@ -18,7 +18,7 @@ namespace TIPortal.Tests
         public GroupsTests(Site site) { this.site = site; }
 
         static string Find(Page p, string pattern) => Regex.Match(p.Html, pattern).Groups[1].Value;
-        static string Info(Page p) => Find(p, "id=\"ctl00_ContentPlaceHolder1_lblInfo\"[^>]*>([^<]*)<");
+        static string Info(Page p) => p.Text("lblInfo");
         static string GroupGuid(Page p) => Find(p, "id=\"ctl00_ContentPlaceHolder1_hfGroupGuid\"[^>]*value=\"([^\"]*)\"");
         static string BillType(Page p) => Find(p, "name=\"ctl00\\$ContentPlaceHolder1\\$rblBillType\" value=\"(\\w+)\" checked");
 

@@ -110,7 +110,7 @@ namespace TIPortal.Tests
         public void NonAdministratorSeesTheNoInformationText(string path, string login, string text)
         {
             var page = site.SignedOn(login).Get(path);
-            Assert.Contains(text, Regex.Match(page.Html, "id=\"ctl00_ContentPlaceHolder1_lblNoInfo\">([^<]*)<").Groups[1].Value);
+            Assert.Contains(text, page.Text("lblNoInfo"));
             Assert.DoesNotContain("gvRepNetStat", page.Html);
         }
 
