@@ -32,8 +32,8 @@
                 <td>
                     <asp:TextBox ID="txbFDateStart" runat="server" />
                     <img id="eCal1" runat="server" alt="" />
-                    <asp:RequiredFieldValidator ID="valFromDate1" runat="server" ControlToValidate="txbFDateStart" Display="None" />
-                    <asp:CompareValidator ID="valFromDate2" runat="server" ControlToValidate="txbFDateStart" Operator="DataTypeCheck" Type="Date" Display="None" />
+                    <asp:RequiredFieldValidator ID="valFromDate1" runat="server" ControlToValidate="txbFDateStart" Display="None" EnableClientScript="false" />
+                    <asp:CompareValidator ID="valFromDate2" runat="server" ControlToValidate="txbFDateStart" Operator="DataTypeCheck" Type="Date" Display="None" EnableClientScript="false" />
                 </td>
             </tr>
             <tr>
@@ -41,8 +41,8 @@
                 <td>
                     <asp:TextBox ID="txbFDateEnd" runat="server" />
                     <img id="eCal2" runat="server" alt="" />
-                    <asp:RequiredFieldValidator ID="valToDate1" runat="server" ControlToValidate="txbFDateEnd" Display="None" />
-                    <asp:CompareValidator ID="valToDate2" runat="server" ControlToValidate="txbFDateEnd" Operator="DataTypeCheck" Type="Date" Display="None" />
+                    <asp:RequiredFieldValidator ID="valToDate1" runat="server" ControlToValidate="txbFDateEnd" Display="None" EnableClientScript="false" />
+                    <asp:CompareValidator ID="valToDate2" runat="server" ControlToValidate="txbFDateEnd" Operator="DataTypeCheck" Type="Date" Display="None" EnableClientScript="false" />
                 </td>
             </tr>
         </table>

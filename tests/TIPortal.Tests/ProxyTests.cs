@@ -55,6 +55,12 @@ namespace TIPortal.Tests
             Assert.StartsWith(D(DateTime.Today.AddDays(-20)) + " ", Span(page, "TarifStart"));
             Assert.Equal(new[] { "http://news.example.net/today/index.html", "http://video.example.net:8080/clips/clip.mp4",
                 "http://img.example.net/photo.jpg" }, Hrefs(page));
+
+            // A second choice shows the new client's log, not the one the session held.
+            page = b.PostBack(page, new() { [P + "ddlUserGroup"] = "" }, P + "ddlUserGroup");
+            page = b.PostBack(page, new() { [P + "ddlFChAbon"] = Smith, [P + "btnChoose"] = "Select" });
+            Assert.Equal("smith", Span(page, "DisplayName"));
+            Assert.Equal(new[] { "http://mail.example.org/login", "http://weather.example.org/forecast" }, Hrefs(page));
         }
 
         [Fact]

@@ -219,6 +219,8 @@ public partial class Admin_Proxy : System.Web.UI.Page
         // carry that fixed-length prefix.
         dsRepProxy.Data = RXMLStr.Substring(38);
         dsRepProxy.DataBind();
+        // Mono's grid keeps the rows of its first select in a request unless its source is set anew.
+        gvRepProxy.DataSourceID = dsRepProxy.ID;
         gvRepProxy.DataBind();
     }
 
@@ -310,6 +312,7 @@ public partial class Admin_Proxy : System.Web.UI.Page
             Session["ClientGUID"] = ClientGUID;
             UserID = ClientGUID;
             BindUserInfo();
+            btnProxyStatShow_Click(sender, e);
         }
     }
     #endregion
