@@ -13,6 +13,10 @@ namespace TIPortal.Tests
     {
         const string P = "ctl00$ContentPlaceHolder1$";
         const string Petrov = "{A0000000-0000-0000-0000-000000000002}";
+        const string Ivanov = "{A0000000-0000-0000-0000-000000000001}", Sidorov = "{A0000000-0000-0000-0000-000000000003}",
+            Sidorov2 = "{A0000000-0000-0000-0000-000000000005}";
+        const string Office = "{11111111-1111-1111-1111-111111111111}", Sales = "{22222222-2222-2222-2222-222222222222}";
+        const string Link = "id=\"ctl00_ContentPlaceHolder1_";
         readonly Site site;
         public BillingTests(Site site) { this.site = site; }
 
@@ -62,6 +66,20 @@ namespace TIPortal.Tests
             Assert.Equal(balance + 12.25, Amount(page, "TarifBalance"), 6);
         }
 
+        [Fact]
+        public void TopUpGoesToTheShownClientWhenTheGroupListChanged()
+        {
+            var b = site.SignedOn("admin");
+            var page = Petrov_(b);
+            double cash = Amount(page, "TarifCash");
+            page = b.PostBack(page, new() { [P + "ddlUserGroup"] = Sales }, P + "ddlUserGroup");
+            Assert.Equal("petrov", Span(page, "DisplayName"));
+
+            page = TopUp(page, b, "3", "");
+            Assert.Equal("petrov", Span(page, "DisplayName"));
+            Assert.Equal(cash + 3, Amount(page, "TarifCash"), 6);
+        }
+
         [Theory]
         [InlineData("abc")]
         [InlineData("-5")]
@@ -85,7 +103,7 @@ namespace TIPortal.Tests
             string note = "paid " + Guid.NewGuid().ToString("N");
             TopUp(Petrov_(b), b, "7.5", "!" + note);
 
-            var row = Rows(Report(b, "Office", "petrov", "btnPayShow", "Payments")).Single(r => r.Contains(note));
+            var row = Rows(Report(b, Office, Petrov, "btnPayShow", "Payments")).Single(r => r.Contains(note));
             Assert.Equal("Cash changed", EventText(row));
             Assert.Contains("7.50 USD", row);
             Assert.DoesNotContain("!" + note, row);
@@ -97,15 +115,15 @@ namespace TIPortal.Tests
             var b = site.SignedOn("admin");
             var page = b.Get("Admin/Billing.aspx");
             Assert.Contains(">Groups:<", page.Html);
-            Assert.Contains("id=\"ctl00_ContentPlaceHolder1_Sales\" href=\"javascript:", page.Html);
+            Assert.Contains(Link + Sales + "\" href=\"javascript:", page.Html);
 
-            page = b.PostBack(page, null, P + "Office");
+            page = b.PostBack(page, null, P + Office);
             Assert.Contains(">Group: Office<", page.Html);
-            Assert.Contains("id=\"ctl00_ContentPlaceHolder1_ivanov\"", page.Html);
-            Assert.Contains("id=\"ctl00_ContentPlaceHolder1_petrov\"", page.Html);
-            Assert.DoesNotContain("id=\"ctl00_ContentPlaceHolder1_sidorov\"", page.Html);
+            Assert.Contains(Link + Ivanov + "\"", page.Html);
+            Assert.Contains(Link + Petrov + "\"", page.Html);
+            Assert.DoesNotContain(Link + Sidorov + "\"", page.Html);
 
-            page = b.PostBack(page, null, P + "ivanov");
+            page = b.PostBack(page, null, P + Ivanov);
             Assert.Contains(">Client: ivanov<", page.Html);
             var events = Rows(page).Select(EventText).ToList();
             Assert.Contains("Billing started", events);
@@ -115,6 +133,27 @@ namespace TIPortal.Tests
             Assert.Contains(">Group: Office<", page.Html);
             page = b.PostBack(page, null, P + "lbtnGoUpLevel");
             Assert.Contains(">Groups:<", page.Html);
+
+            // Two clients of one name each get their own link.
+            page = b.PostBack(page, null, P + Sales);
+            Assert.Contains(Link + Sidorov + "\"", page.Html);
+            Assert.Contains(Link + Sidorov2 + "\"", page.Html);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ChoosingAClientWithAWrongDateShowsTheDateMessage(bool byLink)
+        {
+            var b = site.SignedOn("admin");
+            var page = b.PostBack(b.Get("Admin/Billing.aspx"), null, P + Office);
+            var wrong = new Dictionary<string, string> { [P + "txbFDateStart"] = "13/45/2026" };
+            if (!byLink)
+                wrong[P + "ddlUser"] = Petrov;
+            page = b.PostBack(page, wrong, byLink ? P + Petrov : P + "ddlUser");
+            Assert.Equal(System.Net.HttpStatusCode.OK, page.Status);
+            Assert.Contains("_valFromDate2\" style=\"color:Red;\">Enter a valid date.", page.Html);
+            Assert.DoesNotContain("gvRepBilling", page.Html);
         }
 
         [Fact]
@@ -125,7 +164,7 @@ namespace TIPortal.Tests
             Assert.Contains(">EUR<", page.Html);
             Assert.DoesNotContain("TRSumm", page.Html);
 
-            page = b.PostBack(page, new() { [P + "cbCalcSumm"] = "on" }, P + "Office");
+            page = b.PostBack(page, new() { [P + "cbCalcSumm"] = "on" }, P + Office);
             Assert.Contains(">Group: Office<", page.Html);
             Assert.Contains("TRSumm", page.Html);
             Assert.Contains("Total:", page.Html);
@@ -138,8 +177,8 @@ namespace TIPortal.Tests
         public void PaymentsShowOnlyPaymentEvents()
         {
             var b = site.SignedOn("admin");
-            var all = Rows(Report(b, "Office", "ivanov", "btnAllShow", "All")).Select(EventText).ToList();
-            var pay = Rows(Report(b, "Office", "ivanov", "btnPayShow", "Payments")).Select(EventText).ToList();
+            var all = Rows(Report(b, Office, Ivanov, "btnAllShow", "All")).Select(EventText).ToList();
+            var pay = Rows(Report(b, Office, Ivanov, "btnPayShow", "Payments")).Select(EventText).ToList();
             Assert.Contains("Credit", all);
             Assert.Contains("Billing started", pay);
             Assert.Contains("Cash changed", pay);
@@ -150,8 +189,8 @@ namespace TIPortal.Tests
         public void WorkCollapsesARunOfOneState()
         {
             var b = site.SignedOn("admin");
-            var all = Rows(Report(b, "Office", "ivanov", "btnAllShow", "All"));
-            var states = Rows(Report(b, "Office", "ivanov", "btnWorkShow", "Work"))
+            var all = Rows(Report(b, Office, Ivanov, "btnAllShow", "All"));
+            var states = Rows(Report(b, Office, Ivanov, "btnWorkShow", "Work"))
                 .Select(r => Regex.Match(r, "user_(in)?active\\.gif").Value).ToList();
             Assert.True(states.Count >= 3 && states.Count < all.Count, string.Join(",", states));
             for (int i = 1; i < states.Count; i++)

@@ -241,10 +241,11 @@ public partial class Admin_Add_cash : System.Web.UI.Page
 	{
 		if (Page.IsValid)
 		{
-		    // The balance is read fresh and the amount is added to it here; the new total, not the
-		    // increment, is sent back together with the unchanged condition.
+		    // The balance of the client the page shows is read fresh and the amount is added to
+		    // it here; the new total, not the increment, is sent back together with the unchanged
+		    // condition.
 		    double NewCash = double.Parse(txbFCashToAdd.Text);
-            string UserGUID = ddlFChAbon.SelectedValue;
+            string UserGUID = UserID;
             object[] state = (object[])Serv.APIGetUserState(UserGUID);
             string Curr = (string)state[28];
 	        double CashBalance = (double)state[8];

@@ -211,7 +211,12 @@ public partial class Admin_Billing : System.Web.UI.Page
                 ddlUser.SelectedValue = tstItem.Value;
                 UserID = tstItem.Value;
                 FillPnlSummary(null);
-                ShowRep();
+                // The report is built only for dates the validators accept, as ShowRep parses them.
+                Validate();
+                if (IsValid)
+                    ShowRep();
+                else
+                    pBillingRep.Visible = false;
             }
         }
     }
@@ -301,9 +306,8 @@ public partial class Admin_Billing : System.Web.UI.Page
                 htRow.Cells.Add(htCell);
 
                 LinkButton lnkBtn = new LinkButton();
-                // The button ID is the item's display text, so two items with the same text
-                // produce duplicate control IDs.
-                lnkBtn.ID = item.Text;
+                // The button ID is the item's GUID, which stays unique when two items share a name.
+                lnkBtn.ID = item.Value;
                 lnkBtn.Text = item.Text;
                 lnkBtn.CommandArgument = item.Value;
                 lnkBtn.Click += new EventHandler(lnkBtn_Click);
@@ -349,7 +353,11 @@ public partial class Admin_Billing : System.Web.UI.Page
     {
         FillLevelsGuid(ddlUser.SelectedValue);
         FillPnlSummary(null);
-        ShowRep();
+        Validate();
+        if (IsValid)
+            ShowRep();
+        else
+            pBillingRep.Visible = false;
     }
 // работа с данными
     // Получение данных атрибутов клиента
@@ -370,7 +378,7 @@ public partial class Admin_Billing : System.Web.UI.Page
     // Оформление ячейки снятия
     protected void AddCellStyleLbTitle2(HtmlTableCell htCell)
     {
-        htCell.Style.Add("background-image", "/portal/Images/tab_lblue.gif");
+        htCell.Style.Add("background-image", "url(/portal/Images/tab_lblue.gif)");
         htCell.Style.Add("background-color", "#D9ECF3");
         htCell.Style.Add("color", "#151C77");
         htCell.Style.Add("font-weight", "bold");
@@ -447,10 +455,10 @@ public partial class Admin_Billing : System.Web.UI.Page
                     {
                         if (bGroupCurr)
                         {
-                            strClientCurrTemp = strClientCurr;
+                            string strGroupCurrTemp = strClientCurr;
                             strClientCurr = (string)TIPortal.ClientUI.GetAttr(grClients[i].Value, "User_Currency");
                         // Вывод сообщения о наличии различной валюты
-                            if (i > 0 && strClientCurr != strClientCurrTemp)
+                            if (i > 0 && strClientCurr != strGroupCurrTemp)
                             {
                                 strClientCurr = Resources.tiportal.AdminBilling_VariedCurr;
                                 for (int j = 0; j < dArrTemp.Length; j++)
@@ -542,7 +550,9 @@ public partial class Admin_Billing : System.Web.UI.Page
     // Обработка события расчета
     protected void btnSumm_Click(object sender, EventArgs e)
     {
-        Summary();
+        // With the box ticked, Page_Load's rebuild has already added the totals.
+        if (!cbCalcSumm.Checked)
+            Summary();
     }
     // Обработка события возвращения на верхний уровень
     protected void lbtnGoUpLevel_Click(object sender, EventArgs e)
@@ -888,7 +898,7 @@ public partial class Admin_Billing : System.Web.UI.Page
 
                     // The detail text is built as raw HTML with font and br tags, so it depends on
                     // Label rendering its Text without encoding it.
-                    lbTarN.Text = "<font size='-2'><br/>" + lbTarN.Text + "<font>";
+                    lbTarN.Text = "<font size='-2'><br/>" + lbTarN.Text + "</font>";
                     e.Row.Cells[3].Controls.Add(lbTarN);
                 }
     // Баланс
@@ -934,7 +944,7 @@ public partial class Admin_Billing : System.Web.UI.Page
                             lbPay.ForeColor = System.Drawing.Color.Red;
                         }
                     }
-                    lbPay.Text = "<font size='-1'>" + lbPay.Text + "<font>";
+                    lbPay.Text = "<font size='-1'>" + lbPay.Text + "</font>";
                 }
                 else
                 {
