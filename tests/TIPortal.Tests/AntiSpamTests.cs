@@ -150,6 +150,11 @@ namespace TIPortal.Tests
             var before = Rules(page).Select(r => r.TrimStart('*')).ToList();
             page = RowButton(b, page, expr, "lbDeleteRule");
             Assert.Equal(before.Where(r => !r.StartsWith(expr + "|")), Rules(page).Select(r => r.TrimStart('*')));
+
+            // The deleted row was the last: the selection moves back into the list, and Up works.
+            page = b.PostBack(page, new() { [P + "btnUpRule"] = "Up" });
+            Assert.Equal(System.Net.HttpStatusCode.OK, page.Status);
+            Assert.Equal(before.Where(r => !r.StartsWith(expr + "|")), Rules(page).Select(r => r.TrimStart('*')));
         }
 
         [Fact]

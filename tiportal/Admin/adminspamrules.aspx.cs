@@ -110,9 +110,9 @@ public partial class Admin_spamrules : System.Web.UI.Page
         gvLst.Caption = "<tr><td colspan='5' class='lbtitle'>" +
         gvLst.Caption + "</td></tr>";
         this.DataBind();
-        // After a rebind with no selection, the first row is selected, so the up, down and edit
-        // paths always have a SelectedDataKey when rows exist.
-        if ((gvLst.Rows.Count > 0) && (gvLst.SelectedIndex == -1)) {
+        // After a rebind with no selection, or one past the last row, the first row is selected, so
+        // the up, down and edit paths always have a SelectedDataKey when rows exist.
+        if ((gvLst.Rows.Count > 0) && (gvLst.SelectedIndex == -1 || gvLst.SelectedIndex >= gvLst.Rows.Count)) {
             gvLst.SelectedIndex = 0;
         }
     }
@@ -313,7 +313,7 @@ public partial class Admin_spamrules : System.Web.UI.Page
                 {
                     SetInfo(Resources.tiportal.AdminSpamRules_ErrEditText);
                     // The all-zero id is used as the failure marker for both paths, so a failed
-                    // edit also keeps the form open.
+                    // edit also keeps the form open, with its own message.
                     strRuleId = "{00000000-0000-0000-0000-000000000000}";
                 }              
             }
@@ -324,7 +324,7 @@ public partial class Admin_spamrules : System.Web.UI.Page
             {
                 DisableRuleForm();
             }
-            else 
+            else if (hfNewRule.Value == "1")
             {
                 SetInfo(Resources.tiportal.AdminSpamRules_ErrAddText);
             }
@@ -360,8 +360,11 @@ public partial class Admin_spamrules : System.Web.UI.Page
             {
                 SetInfo(Resources.tiportal.AdminSpamRules_ErrEditText);
             }
-            //перемещаем UI на строчку вверх чтобы совпадало с отображением в БД
-            gvLst.SelectedIndex--;
+            else
+            {
+                //перемещаем UI на строчку вверх чтобы совпадало с отображением в БД
+                gvLst.SelectedIndex--;
+            }
         }
         ShowRep();
     }
@@ -380,8 +383,11 @@ public partial class Admin_spamrules : System.Web.UI.Page
             {
                 SetInfo(Resources.tiportal.AdminSpamRules_ErrEditText);
             }
-            //перемещаем UI на строчку вниз чтобы совпадало с отображением в БД
-            gvLst.SelectedIndex++; 
+            else
+            {
+                //перемещаем UI на строчку вниз чтобы совпадало с отображением в БД
+                gvLst.SelectedIndex++; 
+            }
         }
         ShowRep();
     }
