@@ -62,6 +62,16 @@ namespace TIPortal.Tests
         }
 
         [Fact]
+        public void AWrongNumberIsRefusedWithAMessage()
+        {
+            var b = site.SignedOn("admin");
+            var page = EnterGroup(b, "Office");
+            page = b.PostBack(page, new() { [P + "ntbPrice"] = "", [P + "btnAdd"] = "Save" });
+            Assert.Equal(HttpStatusCode.OK, page.Status);
+            Assert.Equal("Input string was not in a correct format.", Info(page));
+        }
+
+        [Fact]
         public void EmptyGroupNameIsRefused()
         {
             var page = EnterGroup(site.SignedOn("admin"), "");

@@ -150,10 +150,18 @@ public partial class Admin_addgroup : System.Web.UI.Page
         object[] arrData;
         object[] arrNewVal;
         
-        // double.Parse follows the current culture and throws on text it cannot read. Nothing here
-        // catches that.
-        arrNewVal = new object[] { tbNote.Text, cbBillDefault.Checked, TIPortal.TiUtil.GetAPIBillType(rblBillType.SelectedValue), 
-            double.Parse(ntbPrice.Text), double.Parse(ntbTrafEx.Text), double.Parse(ntbPriceTime.Text), (rblTimeDaily.SelectedIndex==0 ? false:true), tbUnit.Text };
+        // double.Parse follows the current culture; text it cannot read is reported and nothing
+        // is saved.
+        try
+        {
+            arrNewVal = new object[] { tbNote.Text, cbBillDefault.Checked, TIPortal.TiUtil.GetAPIBillType(rblBillType.SelectedValue), 
+                double.Parse(ntbPrice.Text), double.Parse(ntbTrafEx.Text), double.Parse(ntbPriceTime.Text), (rblTimeDaily.SelectedIndex==0 ? false:true), tbUnit.Text };
+        }
+        catch (FormatException e)
+        {
+            TIPortal.PageUI.SetInfo(lblInfo, e.Message);
+            return false;
+        }
         arrList.AddRange(arrAttr);
         arrVal.AddRange(arrNewVal);
         // With default billing on, only the note and the flag are written. RemoveRange(2, 6)

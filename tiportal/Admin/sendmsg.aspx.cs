@@ -49,6 +49,7 @@ public partial class Admin_sendmsg : System.Web.UI.Page
                 txaMsg.Visible = false;
                 MsgLen.Visible = false;
                 btnSend.Visible = false;
+                base.OnInit(e);
                 return;
             }
             lblUser.Text = Resources.tiportal.Rep_ClientText + ":";
