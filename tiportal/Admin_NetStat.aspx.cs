@@ -264,6 +264,8 @@ public partial class Admin_NetStat : System.Web.UI.Page
                     // column into an empty table of the same shape.
                     dt_UserRows = ds.Tables[3].Clone();
                     dt_UserRows.TableName = "Row";
+                    // Id is the row's place in the service's order, sorted as a number below.
+                    dt_UserRows.Columns["Id"].DataType = typeof(int);
 
                     foreach (DataRow row_parnt in ds.Tables["UserList"].Rows)
                     {
@@ -288,12 +290,12 @@ public partial class Admin_NetStat : System.Web.UI.Page
             }
             else
             {
-                // Rows are copied in the order returned by Select, so the filtered table is
-                // rebuilt row by row into dt2 before being assigned to the view.
+                // Rows are copied in the view's Id order returned by Select, so the filtered table
+                // is rebuilt row by row into dt2 before being assigned to the view.
                 DataTable dt2 = dt_UserRows.Clone();
                 dv.Table = dt_UserRows;
                 dv.Sort = "Id";
-                DataRow[] arow = dv.Table.Select();
+                DataRow[] arow = dv.Table.Select("", dv.Sort);
                 foreach (DataRow row in arow)
                 {
                     DataRow newrow = dt2.NewRow();
@@ -872,7 +874,7 @@ public partial class Admin_NetStat : System.Web.UI.Page
 
             string hostUrl = "";
             bool b;
-            object val = System.Web.UI.DataBinder.GetDataItem((object)"NetStatLog_Host", out b);
+            object val = System.Web.UI.DataBinder.GetDataItem(e.Row, out b);
             if (b)
             {
                 hostUrl = (string)(System.Web.UI.DataBinder.Eval(e.Row.DataItem, "NetStatLog_Host"));

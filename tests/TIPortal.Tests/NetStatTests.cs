@@ -122,7 +122,7 @@ namespace TIPortal.Tests
             Assert.Equal($"Traffic report {Date(DateTime.Today)} - {Date(DateTime.Today.AddDays(1))}, Client: All, MB", Caption(page));
             var rows = Rows(page);
             Assert.Equal(23, rows.Count);
-            Assert.Equal(new[] { "http://93.184.216.34:80 www.example.com", "TCP", "5.00", "0.25", "100%", "ivanov", "08:10:00" },
+            Assert.Equal(new[] { "http://www.example.com:80 www.example.com", "TCP", "5.00", "0.25", "100%", "ivanov", "08:10:00" },
                 new[] { rows[0][1], rows[0][2], rows[0][3], rows[0][4], rows[0][5], rows[0][6], rows[0][7].Substring(11, 8) });
             Assert.Equal(rows.Select(r => double.Parse(r[3])).OrderByDescending(x => x), rows.Select(r => double.Parse(r[3])));
 
@@ -154,6 +154,7 @@ namespace TIPortal.Tests
             var objects = Rows(page).Select(r => r[6]).ToList();
             Assert.Equal(12, objects.Count);
             Assert.Equal(new[] { "ivanov", "petrov" }, objects.Distinct().OrderBy(x => x));
+            Assert.Equal(Rows(page).Select(r => double.Parse(r[3])).OrderByDescending(x => x), Rows(page).Select(r => double.Parse(r[3])));
         }
 
         [Fact]

@@ -232,11 +232,11 @@ public partial class Admin_CurrStat : System.Web.UI.Page
                     { IpProtoStr = IpProtoStr + DirectionType + portStr; };
                 }
             }
-            // For protocol 17 the ports 123, 137 and 138 are shown as "port - port", e.g. "UDP 137
-            // - 137" where the service name is UDP.
+            // For protocol 17 the ports 123, 137 and 138 are shown as "port - port" in place of the
+            // direction and port, e.g. "UDP 137 - 137" where the service name is UDP.
             if (iProto == 17 && (portStr == "123" || portStr == "137" || portStr == "138"))
             {
-                IpProtoStr = IpProtoStr + " " + portStr + " - " + portStr;
+                IpProtoStr = (string)Serv.APIIPProtoAsString(iProto) + " " + portStr + " - " + portStr;
             }
             else if (DirectionType == "" && portStr != "")
                 IpProtoStr = IpProtoStr + " > " + portStr;
