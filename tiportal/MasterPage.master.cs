@@ -38,11 +38,11 @@ public partial class MasterPage : System.Web.UI.MasterPage
         ServerTime.Text = Resources.tiportal.Master_TimeLabel + DateTime.Now.GetDateTimeFormats('F')[0];
         CopyRight.Text = Resources.tiportal.CopyRight;
 
-        string  strApplPath = HostingEnvironment.ApplicationVirtualPath.ToLower();
+        string  strApplPath = HostingEnvironment.ApplicationVirtualPath.TrimEnd('/');
         strPageName = this.Request.Path;
-        // The application path is lower-cased, so the prefix is only stripped when the request
-        // path uses the same case.
-        if (strPageName.StartsWith (strApplPath) == true)
+        // The application path is matched in any case and without its trailing slash, so a site
+        // installed at the root keeps the page's leading slash.
+        if (strPageName.StartsWith (strApplPath, StringComparison.OrdinalIgnoreCase) == true)
         { strPageName = strPageName.Remove (0, strApplPath.Length); }
         // Gives an app-relative form like "~/Default.aspx" so it can be compared with the menu
         // file's ref attributes.
@@ -58,9 +58,9 @@ public partial class MasterPage : System.Web.UI.MasterPage
             XmlReaderSettings rdrSettings = new XmlReaderSettings();
             rdrSettings.Schemas.Add("http://tempuri.org/menus.xsd", strPhysPath + @"App_Data\menus.xsd");
             rdrSettings.ValidationType = ValidationType.Schema;
-            XmlReader rdr = XmlReader.Create(strPhysPath + @"App_Data\menus.xml", rdrSettings);
             xdocMenus = new XmlDocument();
-            xdocMenus.Load (rdr);
+            using (XmlReader rdr = XmlReader.Create(strPhysPath + @"App_Data\menus.xml", rdrSettings))
+            { xdocMenus.Load (rdr); }
 
             ValidationEventHandler      xevhHandler = new ValidationEventHandler(ValidationEventHandler);
             // Any schema error or warning throws, so an invalid menu file fails the page and is

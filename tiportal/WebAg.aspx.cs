@@ -17,13 +17,13 @@ public partial class WebAg : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         StringBuilder  jsFunc = new StringBuilder("");
-        jsFunc.Append ("win = window.open('/user/tiagent.xml?Request=0&amp;RespAll=1&amp;RespHint=1', '_blank', ");
+        jsFunc.Append ("win = window.open('/user/tiagent.xml?Request=0&RespAll=1&RespHint=1', '_blank', ");
         jsFunc.Append("'resizable=yes,scrollbars=yes,status=no,toolbar=no,directories=no,menubar=no,");
         jsFunc.Append ("width=450,height=250,left=100,top=100');   ");
         jsFunc.Append("if (!win) alert('" + Resources.tiportal.Form_PopupBlockedMes + "');   ");
-        // Cuts the last 10 characters of the current URL and appends Default.aspx, so this relies
-        // on the page name being exactly 10 characters long, as "WebAg.aspx" is.
-        jsFunc.Append ("loc_len = location.href.length;   location.href = location.href.substring(0, loc_len - 10) + 'Default.aspx'; ");
+        // Cuts the last 10 characters of the current URL's path and appends Default.aspx, so this
+        // relies on the page name being exactly 10 characters long, as "WebAg.aspx" is.
+        jsFunc.Append ("loc_len = location.pathname.length;   location.href = location.pathname.substring(0, loc_len - 10) + 'Default.aspx'; ");
         this.Page.ClientScript.RegisterStartupScript (this.GetType(), "LoadWinFunc", jsFunc.ToString(), true);
     }
 }

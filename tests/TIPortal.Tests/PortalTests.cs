@@ -82,8 +82,8 @@ namespace TIPortal.Tests
         public void WebAgOpensTheAgentAndReturnsToTheHomePage()
         {
             var html = site.Browser().Get("WebAg.aspx").Html;
-            Assert.Contains("window.open('/user/tiagent.xml?Request=0&amp;RespAll=1&amp;RespHint=1'", html);
-            Assert.Contains("location.href.substring(0, loc_len - 10) + 'Default.aspx'", html);
+            Assert.Contains("window.open('/user/tiagent.xml?Request=0&RespAll=1&RespHint=1'", html);
+            Assert.Contains("location.href = location.pathname.substring(0, loc_len - 10) + 'Default.aspx'", html);
         }
     }
 }

@@ -72,10 +72,11 @@ public partial class Admin_Proxy : System.Web.UI.Page
                 //Формирование дат выбор даты в журнале трафика
                 string RepDate = Request.QueryString["RepDate"];
                 // A RepDate in the query string selects a one-day range, e.g. RepDate=5 March
-                // gives From 5 March and To 6 March in the short date format.
-                if (RepDate != null)
+                // gives From 5 March and To 6 March in the short date format; one that is no
+                // date is ignored.
+                DateTime DT1;
+                if (RepDate != null && DateTime.TryParse(RepDate, out DT1))
                 {
-                    DateTime DT1 = DateTime.Parse(RepDate);
                     txbFDateStart.Text =  DT1.ToString("d");
                     DateTime DT2 = DT1.AddDays(1);
                     txbFDateEnd.Text = DT2.ToString("d");

@@ -23,11 +23,12 @@ namespace TIPortal {
 		public const string strVoidGuid = "{00000000-0000-0000-0000-000000000000}";
 
 		#region MessageBox
+		/// <summary>
+		/// Shows the message in the user's browser, as an alert raised by the current page.
+		/// </summary>
 		public static void MsgShow(string strMsg) {
-			System.Windows.Forms.MessageBox.Show(strMsg, Resources.tiportal.MasterMenu_Error,
-				System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error,
-				System.Windows.Forms.MessageBoxDefaultButton.Button1,
-				System.Windows.Forms.MessageBoxOptions.DefaultDesktopOnly);
+			((Page)HttpContext.Current.Handler).ClientScript.RegisterStartupScript(typeof(TiUtil), "MsgShow",
+				"alert('" + HttpUtility.JavaScriptStringEncode(Resources.tiportal.MasterMenu_Error + "\n" + strMsg) + "');", true);
 		}
 		#endregion
 
