@@ -76,11 +76,10 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
 
             String repDate = Request.QueryString["RepDate"];
 
-            if (repDate != null)
+            // DateTime.TryParse uses the current culture; a RepDate value it cannot read is ignored.
+            DateTime dt;
+            if (repDate != null && DateTime.TryParse(repDate, out dt))
             {
-                // DateTime.Parse uses the current culture; a RepDate value it cannot read throws
-                // here.
-                DateTime dt = DateTime.Parse(repDate);
                 txbFDateStart.Text = dt.ToString("d");
                 // The range end is the next day, so one day's log covers from its midnight to the
                 // following midnight.

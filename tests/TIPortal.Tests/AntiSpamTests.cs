@@ -67,6 +67,11 @@ namespace TIPortal.Tests
             Assert.NotNull(Row(page, "Order 1042"));
             Assert.NotNull(Row(page, "Holiday schedule"));
             Assert.Null(Row(page, "Weekly offers"));
+
+            // Paging causes no validation: a wrong date shows its message, not an error page.
+            page = b.PostBack(page, new() { [P + "txbFDateStart"] = "13/45/2026" }, P + "gvRep", "Page$1");
+            Assert.Equal(System.Net.HttpStatusCode.OK, page.Status);
+            Assert.Contains("_valFromDate2\" style=\"color:Red;\">", page.Html);
         }
 
         [Theory]

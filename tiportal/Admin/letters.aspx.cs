@@ -86,12 +86,15 @@ public partial class Admin_letters : System.Web.UI.Page
 	#endregion
 	#region [ Page Specific Code ]
     /// <summary>
-    /// Fetches the period's messages as XML from the plugin and binds the whole page; a date box
-    /// holding text that does not parse throws here.
+    /// Fetches the period's messages as XML from the plugin and binds the whole page; paging and
+    /// tagging cause no validation, so the dates are validated here before they are parsed.
     /// </summary>
     protected void ShowRep()
     {
-        pnlRep.Visible = true;
+        Validate();
+        pnlRep.Visible = IsValid;
+        if (!IsValid)
+            return;
         // Fetched again because postback handlers can run on a fresh page instance where
         // Page_Load's assignment is the only other one.
         Plgn = (tiantispam.ITIAntiSpamController)Serv.APIGetPluginIntf((object)7);
