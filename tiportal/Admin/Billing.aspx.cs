@@ -211,12 +211,7 @@ public partial class Admin_Billing : System.Web.UI.Page
                 ddlUser.SelectedValue = tstItem.Value;
                 UserID = tstItem.Value;
                 FillPnlSummary(null);
-                // The report is built only for dates the validators accept, as ShowRep parses them.
-                Validate();
-                if (IsValid)
-                    ShowRep();
-                else
-                    pBillingRep.Visible = false;
+                ShowRep();
             }
         }
     }
@@ -353,11 +348,7 @@ public partial class Admin_Billing : System.Web.UI.Page
     {
         FillLevelsGuid(ddlUser.SelectedValue);
         FillPnlSummary(null);
-        Validate();
-        if (IsValid)
-            ShowRep();
-        else
-            pBillingRep.Visible = false;
+        ShowRep();
     }
 // работа с данными
     // Получение данных атрибутов клиента
@@ -983,6 +974,14 @@ public partial class Admin_Billing : System.Web.UI.Page
 // Работа с отчетом
     private void ShowRep()
     {
+        // A client link or the client list reaches here without a validated button, so the report
+        // is built only for dates the validators accept.
+        Validate();
+        if (!IsValid)
+        {
+            pBillingRep.Visible = false;
+            return;
+        }
         string strXmlData;
         if (hfRepType.Value == "All")
         {

@@ -215,7 +215,8 @@ public partial class Admin_CurrStat : System.Web.UI.Page
             //Преобразование числовых значений
             int iProto = int.Parse(e.Row.Cells[2].Text);
             //Вычисление протокола
-            string IpProtoStr = (string)Serv.APIIPProtoAsString(iProto);
+            string ProtoName = (string)Serv.APIIPProtoAsString(iProto);
+            string IpProtoStr = ProtoName;
             string DirectionType = (string)DataBinder.Eval(e.Row.DataItem, "Direction");
             if (DirectionType.Trim().Length > 0)
             {
@@ -236,7 +237,7 @@ public partial class Admin_CurrStat : System.Web.UI.Page
             // direction and port, e.g. "UDP 137 - 137" where the service name is UDP.
             if (iProto == 17 && (portStr == "123" || portStr == "137" || portStr == "138"))
             {
-                IpProtoStr = (string)Serv.APIIPProtoAsString(iProto) + " " + portStr + " - " + portStr;
+                IpProtoStr = ProtoName + " " + portStr + " - " + portStr;
             }
             else if (DirectionType == "" && portStr != "")
                 IpProtoStr = IpProtoStr + " > " + portStr;
