@@ -201,8 +201,8 @@ public partial class Admin_NetStat : System.Web.UI.Page
         string ResultXMLstring = null;
         try
         {
-            ResultXMLstring = (string)(object)(Serv.APIReadLogXML2(TrafInsp.APILogType.linet,
-                        (object)dtStart.ToOADate(), (object)dtEnd.ToOADate(), ObjID, iSortOrd));
+            ResultXMLstring = (string)Serv.APIReadLogXML2(TrafInsp.APILogType.linet,
+                        dtStart.ToOADate(), dtEnd.ToOADate(), ObjID, iSortOrd);
         }
         catch (Exception ex)
         {
@@ -213,7 +213,7 @@ public partial class Admin_NetStat : System.Web.UI.Page
         TextReader tr = new StringReader(ResultXMLstring);
         DataSet ds = new DataSet();
         dv = new DataView();
-        ds.ReadXml((TextReader)tr);
+        ds.ReadXml(tr);
       
         // The service reply is read as a DataSet whose fourth table holds the per-connection rows;
         // earlier tables are other sections of the XML. With three or fewer tables dv keeps no
@@ -449,7 +449,6 @@ public partial class Admin_NetStat : System.Web.UI.Page
     /// </summary>
     private double FloorMax(double dMax)
     {
-        byte b;
         byte bFloor = 0;
         ulong ull = (ulong)dMax;
         ulong ulm = 1;
@@ -457,16 +456,13 @@ public partial class Admin_NetStat : System.Web.UI.Page
             ull++;
         do
         {
-            b = (byte)(ull % 10);
+            bFloor = (byte)(ull % 10);
             ull /= 10;
-            bFloor = b;
             if (ull > 0)
                 ulm *= 10;
         }
         while (ull > 0);
-        double dd = (double)bFloor;
-        double dMaxValue = dMax + ((dd * ulm) / 10.0);
-        return dMaxValue;
+        return dMax + (((double)bFloor * ulm) / 10.0);
     }
 
     private void Sort()
@@ -679,7 +675,7 @@ public partial class Admin_NetStat : System.Web.UI.Page
         ddList2.Items.Add(Resources.tiportal.Form_AllText);
         // The list XML holds ExtCont or ExtInfo nodes depending on the list type; any other type
         // leaves the account list with only the "All" item.
-        string DataOut = (string)(object)Serv.APIGetListXML(ExtCountType, null, null, 2);
+        string DataOut = (string)Serv.APIGetListXML(ExtCountType, null, null, 2);
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
         doc.LoadXml(DataOut);
@@ -874,7 +870,7 @@ public partial class Admin_NetStat : System.Web.UI.Page
 
             string hostUrl = "";
             bool b;
-            object val = System.Web.UI.DataBinder.GetDataItem(e.Row, out b);
+            System.Web.UI.DataBinder.GetDataItem(e.Row, out b);
             if (b)
             {
                 hostUrl = (string)(System.Web.UI.DataBinder.Eval(e.Row.DataItem, "NetStatLog_Host"));
@@ -916,14 +912,12 @@ public partial class Admin_NetStat : System.Web.UI.Page
             e.Row.Cells[1].Controls.Add(hl);
 
             // Cells show byte counts divided by the unit factor chosen by Scale in ShowRep.
-            double dRx2 = dRx / ulfactor;
-            e.Row.Cells[3].Text = dRx2.ToString(Resources.tiportal.CurFormatString);
-            double dTx2 = dTx / ulfactor;
-            e.Row.Cells[4].Text = dTx2.ToString(Resources.tiportal.CurFormatString);
+            e.Row.Cells[3].Text = (dRx / ulfactor).ToString(Resources.tiportal.CurFormatString);
+            e.Row.Cells[4].Text = (dTx / ulfactor).ToString(Resources.tiportal.CurFormatString);
 
             string stCost;
             int ICost = int.Parse((System.Web.UI.DataBinder.Eval(e.Row.DataItem, "NetStatLog_Cost")).ToString());
-            int ICostTx = int.Parse((System.Web.UI.DataBinder.Eval(e.Row.DataItem, "NetStatLog_CostTx")).ToString()); ;
+            int ICostTx = int.Parse((System.Web.UI.DataBinder.Eval(e.Row.DataItem, "NetStatLog_CostTx")).ToString());
             // When inbound and outbound cost differ both are shown as "in%/out%", unless one is
             // zero, then only the nonzero one.
             if (ICost != ICostTx)

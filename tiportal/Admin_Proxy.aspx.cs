@@ -23,7 +23,7 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
     protected override void OnInit(EventArgs e)
     {
 
-        Master.Page.Title = PageUI.GetCaption(Resources.tiportal.MasterMenu_AdminProxy); ;
+        Master.Page.Title = PageUI.GetCaption(Resources.tiportal.MasterMenu_AdminProxy);
         if (TI.IsAdmin())
         {
 
@@ -261,7 +261,7 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
                 // and type filters apply to whichever table is chosen.
                 if (!bFilterUser)
                 {
-                    dv.Table = ds.Tables[2]; ;
+                    dv.Table = ds.Tables[2];
                 }
                 else
                 {

@@ -29,7 +29,6 @@ public partial class MasterPage : System.Web.UI.MasterPage
         if (TIIdentity.Current.IsAuthenticated == true)
         {
             bUserCurrent = true;
-            TIIdentity.Current.IsTIUser();
             // Any admin level other than Normal gets the admin menu.
             bAllowAdmin = !(TIIdentity.Current.AdminLevel == TIIdentity.AdminLevels.Normal);
         }

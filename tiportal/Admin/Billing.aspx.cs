@@ -15,7 +15,7 @@ public partial class Admin_Billing : System.Web.UI.Page
     const string strFF2 = "f2";
     const int iColSpan = 2; 
 // Поля соединения и пользователя
-    private ITrafInspAdmin Serv = (ITrafInspAdmin)TIIdentity.Current.TIService();
+    private ITrafInspAdmin Serv = TIIdentity.Current.TIService();
     private String UserID;
     private string UserCurr = "";
 
@@ -354,8 +354,7 @@ public partial class Admin_Billing : System.Web.UI.Page
     // Получение данных атрибутов клиента
     protected void GetClientValues(string strClient, double[] dArr)
     {
-        string strGuid = strClient;
-        object[] objValues  = TIPortal.ClientUI.GetAttr(strGuid, "User_Cash", "User_BillSumma",
+        object[] objValues  = TIPortal.ClientUI.GetAttr(strClient, "User_Cash", "User_BillSumma",
                                                      "User_BillSummaTime", "User_BillBall");
         // These values are accumulated into dArr, so the caller must zero it first. Index 0 is
         // cash, index 1 is User_BillSumma plus User_BillSummaTime, and index 2 is User_BillBall.
@@ -599,7 +598,7 @@ public partial class Admin_Billing : System.Web.UI.Page
                     lbEvDate.Text = strEvTime;
                     e.Row.Cells[0].Controls.Add(lbEvDate);
                 }
-                catch { };
+                catch { }
 
                 Image imUserActive = new Image();
                 string strUserActive = (string)DataBinder.Eval(e.Row.DataItem, "UserLog_Active");
@@ -841,7 +840,7 @@ public partial class Admin_Billing : System.Web.UI.Page
                 e.Row.Cells[1].Controls.Add(imUserActive);
         // Время
                 Label lbUserActiveTi = new Label();
-                lbUserActiveTi.Text = (string)DataBinder.Eval(e.Row.DataItem, "UserLog_Time"); ;
+                lbUserActiveTi.Text = (string)DataBinder.Eval(e.Row.DataItem, "UserLog_Time");
                 e.Row.Cells[2].Controls.Add(lbUserActiveTi);
         // Тип события
                 e.Row.Cells[3].Controls.Add(lbEvent);

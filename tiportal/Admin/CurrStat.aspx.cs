@@ -224,13 +224,13 @@ public partial class Admin_CurrStat : System.Web.UI.Page
                 if (DirectionType == "2")
                 { DirectionType = " > "; }
                 else if (DirectionType == "1")
-                { DirectionType = " < "; };
+                { DirectionType = " < "; }
                 if (portStr != "")
                 {
                     if (portStr == "80")
                     { IpProtoStr = IpProtoStr + "/HTTP" + DirectionType + portStr; }
                     else
-                    { IpProtoStr = IpProtoStr + DirectionType + portStr; };
+                    { IpProtoStr = IpProtoStr + DirectionType + portStr; }
                 }
             }
             // For protocol 17 the ports 123, 137 and 138 are shown as "port - port" in place of the
@@ -333,7 +333,7 @@ public partial class Admin_CurrStat : System.Web.UI.Page
         if (ExtCountType == TrafInsp.APIListType.TypeCtrlExCountNetStat)
             { Accounts = rootNode.SelectNodes("ExtCont"); }
         else if (ExtCountType == TrafInsp.APIListType.TypeInfExCountNetStat)
-            { Accounts = rootNode.SelectNodes("ExtInfo"); };
+            { Accounts = rootNode.SelectNodes("ExtInfo"); }
 
         if (Accounts != null && Accounts.Count > 0)
         {

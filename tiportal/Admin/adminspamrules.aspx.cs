@@ -494,7 +494,7 @@ public partial class Admin_spamrules : System.Web.UI.Page
                     break;
                 case -1:
                     imgTagType.ImageUrl = strBadUrl;
-                    break; ;
+                    break;
             }
 
             e.Row.Cells[3].Controls.Add(imgTagType);

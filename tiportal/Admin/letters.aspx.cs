@@ -38,7 +38,7 @@ public partial class Admin_letters : System.Web.UI.Page
             {
                 // A throw here means the anti-spam plugin cannot be reached; the parameter panels
                 // are hidden and the rest of the load is skipped.
-                Plgn = (tiantispam.ITIAntiSpamController)Serv.APIGetPluginIntf((object)7);
+                Plgn = (tiantispam.ITIAntiSpamController)Serv.APIGetPluginIntf(7);
             }
             catch (Exception err)
             {
@@ -97,7 +97,7 @@ public partial class Admin_letters : System.Web.UI.Page
             return;
         // Fetched again because postback handlers can run on a fresh page instance where
         // Page_Load's assignment is the only other one.
-        Plgn = (tiantispam.ITIAntiSpamController)Serv.APIGetPluginIntf((object)7);
+        Plgn = (tiantispam.ITIAntiSpamController)Serv.APIGetPluginIntf(7);
 
         string strXml = Plgn.ListMessages(DateTime.Parse(txbFDateStart.Text),
                                           DateTime.Parse(txbFDateEnd.Text),
@@ -131,7 +131,7 @@ public partial class Admin_letters : System.Web.UI.Page
     }
     protected void gvRep_RowCommand(object sender, GridViewCommandEventArgs e)
     {
-        Plgn = (tiantispam.ITIAntiSpamController)Serv.APIGetPluginIntf((object)7);
+        Plgn = (tiantispam.ITIAntiSpamController)Serv.APIGetPluginIntf(7);
 
         // Good tags the message with 1 and bad with -1; any other command name tags nothing and
         // only rebinds.
@@ -163,7 +163,7 @@ public partial class Admin_letters : System.Web.UI.Page
             Image img = new Image();
             // The tag arrives as a string in the XML data; a value that is not an integer throws
             // here.
-            int res = int.Parse((String)DataBinder.Eval(e.Row.DataItem, "tag")); ;
+            int res = int.Parse((String)DataBinder.Eval(e.Row.DataItem, "tag"));
             // Tag 1 is good, -1 bad and 0 undefined; any other value leaves the icon with no image
             // URL.
             switch (res)

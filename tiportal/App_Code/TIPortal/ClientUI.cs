@@ -20,7 +20,7 @@ namespace TIPortal {
 
 		public static object GetAttr(string strClient, string strAttr) {
 			ITrafInspAdmin TI = TIIdentity.Current.TIService();
-			return (object)TI.APIGetAttr(APIObjectType.APIObjectTypeClient, strClient, strAttr);
+			return TI.APIGetAttr(APIObjectType.APIObjectTypeClient, strClient, strAttr);
 		}
 		#endregion
 	}

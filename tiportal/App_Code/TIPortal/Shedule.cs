@@ -161,8 +161,7 @@ namespace TIPortal {
 			string strDayInv;
 			//Y-axis - Days of week
 			DayOfWeek doWFirst = ciUser.DateTimeFormat.FirstDayOfWeek;
-			int idWFirest = (int)doWFirst;
-			int iDoWNext = idWFirest;
+			int iDoWNext = (int)doWFirst;
 
 			for(int iDayOfWeek = 0; iDayOfWeek < 7; iDayOfWeek++) {
 				btn = new Button();
