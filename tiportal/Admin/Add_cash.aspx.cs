@@ -56,7 +56,7 @@ public partial class Admin_Add_cash : System.Web.UI.Page
 
 					// The all-zero GUID means the client is in no group; it maps to the empty
 					// value of the out-of-group entry.
-					if (strUG_GUID == "{00000000-0000-0000-0000-000000000000}")
+					if (strUG_GUID == TIPortal.TiUtil.strVoidGuid)
 						strUG_GUID = "";
 				
 					ddlUserGroup.SelectedValue = strUG_GUID;

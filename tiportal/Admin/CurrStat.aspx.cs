@@ -243,15 +243,15 @@ public partial class Admin_CurrStat : System.Web.UI.Page
                 IpProtoStr = IpProtoStr + " > " + portStr;
             e.Row.Cells[2].Text = HttpUtility.HtmlEncode(IpProtoStr);
             //Для "значений трафика" подставляем МБ
-            if (dRx >= 1048576.0)
+            if (dRx >= TIPortal.TiUtil.ulcMb)
             {
-                double dRxMB = dRx / 1048576.0;
+                double dRxMB = dRx / TIPortal.TiUtil.ulcMb;
                 e.Row.Cells[3].Text = dRxMB.ToString(Resources.tiportal.MbFormatString);
             }
 
-            if (dTx >= 1048576.0)
+            if (dTx >= TIPortal.TiUtil.ulcMb)
             {
-                double dTxMB = dTx / 1048576.0;
+                double dTxMB = dTx / TIPortal.TiUtil.ulcMb;
                 e.Row.Cells[4].Text = dTxMB.ToString(Resources.tiportal.MbFormatString);
             }
 

@@ -54,7 +54,7 @@ public partial class Admin_Proxy : System.Web.UI.Page
                     string GrGUID = (string)Serv.APIGetAttr((TrafInsp.APIObjectType)TrafInsp.TIIdentity.APIObjectTypes.TypeUser, ClientGUID, "User_Group");
                     // An all-zero GUID means the client has no group; it is mapped to the empty
                     // value of the "out of group" item so SelectedValue can find it.
-                    if (GrGUID == "{00000000-0000-0000-0000-000000000000}")
+                    if (GrGUID == TIPortal.TiUtil.strVoidGuid)
                     { GrGUID = "";}
 
                     ddlUserGroup.SelectedValue = GrGUID;

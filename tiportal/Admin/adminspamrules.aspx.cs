@@ -314,13 +314,13 @@ public partial class Admin_spamrules : System.Web.UI.Page
                     SetInfo(Resources.tiportal.AdminSpamRules_ErrEditText);
                     // The all-zero id is used as the failure marker for both paths, so a failed
                     // edit also keeps the form open, with its own message.
-                    strRuleId = "{00000000-0000-0000-0000-000000000000}";
+                    strRuleId = TIPortal.TiUtil.strVoidGuid;
                 }              
             }
 
             // The form is closed only on success. On failure it stays open with the entered
             // values.
-            if (strRuleId != "{00000000-0000-0000-0000-000000000000}")
+            if (strRuleId != TIPortal.TiUtil.strVoidGuid)
             {
                 DisableRuleForm();
             }
