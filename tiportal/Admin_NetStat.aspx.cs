@@ -220,7 +220,7 @@ public partial class Admin_NetStat : System.Web.UI.Page
         // table and hfMaxRx/hfMaxTx keep whatever BindMaxValues set.
         if (ds.Tables.Count > 3)
         {
-            bool bAllUsers = false;
+            bool bFilterUser = false;
             DataTable dt_UserRows = null;
             dv.Table = ds.Tables[3];
             // For user reports with a specific group chosen, rows are filtered to the users listed
@@ -279,33 +279,31 @@ public partial class Admin_NetStat : System.Web.UI.Page
                             dt_UserRows.Rows.Add(newrow);
                         }//endeach
                     }//endeach
-                    // Despite its name, this flag is true only when rows were filtered to a single
-                    // group, not when all users are shown.
-                    bAllUsers = true;
+                    bFilterUser = true;
                 }
             }
-            if (!bAllUsers)
+            if (!bFilterUser)
             {
                 dv.Table = ds.Tables[3].Copy();
             }
             else
             {
                 // Rows are copied in the view's Id order returned by Select, so the filtered table
-                // is rebuilt row by row into dt2 before being assigned to the view.
-                DataTable dt2 = dt_UserRows.Clone();
+                // is rebuilt row by row into dt_SortedRows before being assigned to the view.
+                DataTable dt_SortedRows = dt_UserRows.Clone();
                 dv.Table = dt_UserRows;
                 dv.Sort = "Id";
                 DataRow[] arow = dv.Table.Select("", dv.Sort);
                 foreach (DataRow row in arow)
                 {
-                    DataRow newrow = dt2.NewRow();
+                    DataRow newrow = dt_SortedRows.NewRow();
                     foreach (DataColumn cln in row.Table.Columns)
                     {
                         newrow[cln.ColumnName] = row[cln.ColumnName];
                     }//endeach
-                    dt2.Rows.Add(newrow);
+                    dt_SortedRows.Rows.Add(newrow);
                 }//endeach
-                dv.Table = dt2.Copy();
+                dv.Table = dt_SortedRows.Copy();
             }
             // The maxima are recomputed from the rows actually shown, replacing the service-wide
             // MaxValues so that scaling matches the filtered set.
@@ -680,22 +678,22 @@ public partial class Admin_NetStat : System.Web.UI.Page
         doc.XmlResolver = null;
         doc.LoadXml(DataOut);
         XmlNode root = doc.DocumentElement;
-        XmlNodeList listAllPPP = null;
+        XmlNodeList listAccounts = null;
         if (ExtCountType == TrafInsp.APIListType.extc)
         {
-            listAllPPP = root.SelectNodes("ExtCont");
+            listAccounts = root.SelectNodes("ExtCont");
         }
         else if (ExtCountType == TrafInsp.APIListType.extinf)
         {
-            listAllPPP = root.SelectNodes("ExtInfo");
+            listAccounts = root.SelectNodes("ExtInfo");
         }
-        if (listAllPPP != null && listAllPPP.Count > 0)
+        if (listAccounts != null && listAccounts.Count > 0)
         {
-            for (int i = 0; i < listAllPPP.Count; i++)
+            for (int i = 0; i < listAccounts.Count; i++)
             {
-                XmlNode attrPPP = listAllPPP.Item(i);
-                string s_Name = attrPPP.Attributes.GetNamedItem("DisplayName").Value;
-                string s_GUID = attrPPP.Attributes.GetNamedItem("GUID").Value;
+                XmlNode nodeAccount = listAccounts.Item(i);
+                string s_Name = nodeAccount.Attributes.GetNamedItem("DisplayName").Value;
+                string s_GUID = nodeAccount.Attributes.GetNamedItem("GUID").Value;
                 ddList2.Items.Add(new ListItem(s_Name, s_GUID));
             }
         }

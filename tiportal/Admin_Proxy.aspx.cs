@@ -55,8 +55,8 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
             String mimetypelist = (String)Serv.APIGetListXML(TrafInsp.APIListType.ListType_GlobalMIMEList, null, null, 0);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(mimetypelist);
-            XmlNode xnPermissionList = doc.DocumentElement;
-            XmlNodeList nodeList = xnPermissionList.SelectNodes("CGroupItem");
+            XmlNode xnMimeTypeList = doc.DocumentElement;
+            XmlNodeList nodeList = xnMimeTypeList.SelectNodes("CGroupItem");
             if (nodeList != null && nodeList.Count > 0)
             {
                 String Name;
@@ -164,13 +164,13 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
                 String filter = "";
                 bool bFilterUser = false;
 
-                DataColumn column2 = new DataColumn();
-                column2.DataType = System.Type.GetType("System.String");
-                column2.AllowDBNull = false;
-                column2.ColumnName = "Request";
-                column2.DefaultValue = "";
-                column2.Expression = "'http://' + ProxyLog_Host + ':' + ProxyLog_HostPort + ProxyLog_RelURI";
-                ds.Tables[2].Columns.Add(column2);
+                DataColumn columnRequest = new DataColumn();
+                columnRequest.DataType = System.Type.GetType("System.String");
+                columnRequest.AllowDBNull = false;
+                columnRequest.ColumnName = "Request";
+                columnRequest.DefaultValue = "";
+                columnRequest.Expression = "'http://' + ProxyLog_Host + ':' + ProxyLog_HostPort + ProxyLog_RelURI";
+                ds.Tables[2].Columns.Add(columnRequest);
 
                 //User filtering
                 if(ddlUser.SelectedItem.Text!=Resources.tiportal.Form_AllText)
@@ -180,13 +180,13 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
                 else if (ddlUserGroup.SelectedItem.Text != Resources.tiportal.Form_AllText)
                 {
                     DataTable tableUsers = new DataTable("UserList");
-                    DataColumn column3 = new DataColumn();
-                    column3.DataType = System.Type.GetType("System.String");
-                    column3.AllowDBNull = false;
-                    column3.Caption = ddlUserGroup.SelectedItem.Text;
-                    column3.ColumnName = "UserGUID";
-                    column3.DefaultValue = "";
-                    tableUsers.Columns.Add(column3);
+                    DataColumn columnUserGUID = new DataColumn();
+                    columnUserGUID.DataType = System.Type.GetType("System.String");
+                    columnUserGUID.AllowDBNull = false;
+                    columnUserGUID.Caption = ddlUserGroup.SelectedItem.Text;
+                    columnUserGUID.ColumnName = "UserGUID";
+                    columnUserGUID.DefaultValue = "";
+                    tableUsers.Columns.Add(columnUserGUID);
 
                     for(int i=0; i< ddlUser.Items.Count; i++)
                     {
@@ -205,11 +205,11 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
 
                     // The relation is created without constraints, so log rows whose user is not
                     // in the group, or user values repeated in the list, do not make the add fail.
-                    DataRelation relation02 = new DataRelation("ReqUserGroup",
+                    DataRelation relation = new DataRelation("ReqUserGroup",
                         ds.Tables["UserList"].Columns["UserGUID"],
                         ds.Tables[2].Columns["ProxyLog_UserGUID"], false);
 
-                    ds.Relations.Add(relation02);
+                    ds.Relations.Add(relation);
 
                     // Clone copies only the schema, including the computed Request column, so the
                     // host filter still works on the group table; matching rows are copied in by
@@ -222,7 +222,7 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
                     // order, not by log time.
                     foreach (System.Data.DataRow rowMasterUserList in ds.Tables["UserList"].Rows)
                     {
-                        foreach (System.Data.DataRow rowChildReq in rowMasterUserList.GetChildRows(relation02))
+                        foreach (System.Data.DataRow rowChildReq in rowMasterUserList.GetChildRows(relation))
                         {
                             DataRow newRecord = tableReqGroup.NewRow();
                             foreach (System.Data.DataColumn col in rowChildReq.Table.Columns)
@@ -410,13 +410,12 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
     protected void btnLastMonth_Click(object sender, EventArgs e)
     {
         DateTime to = DateTime.Now;
-        // Despite the name, this is the first day of the current month, used as the exclusive end
-        // of last month's range.
-        DateTime lastDayThisMonth = to.AddDays(1 - DateTime.Now.Day);
+        // The first day of the current month, used as the exclusive end of last month's range.
+        DateTime firstDayThisMonth = to.AddDays(1 - DateTime.Now.Day);
         // Stepping back one month from the first always lands on the first of the previous month.
-        DateTime lastMonth = lastDayThisMonth.AddMonths(-1);
+        DateTime lastMonth = firstDayThisMonth.AddMonths(-1);
         txbFDateStart.Text = lastMonth.ToString("d");
-        txbFDateEnd.Text = lastDayThisMonth.ToString("d");
+        txbFDateEnd.Text = firstDayThisMonth.ToString("d");
         btnShow_Click(sender, e);
     }
 

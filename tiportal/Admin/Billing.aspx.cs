@@ -189,8 +189,8 @@ public partial class Admin_Billing : System.Web.UI.Page
 
     protected void lnkBtn_Click(object sender, EventArgs e)
     {
-        LinkButton ib = (LinkButton)sender;
-        string strGuid = ib.CommandArgument;
+        LinkButton lnkBtn = (LinkButton)sender;
+        string strGuid = lnkBtn.CommandArgument;
         lbtnGoUpLevel.CommandArgument = GetLastLevelGuid();
         AddLevelGuid(strGuid);
         // The clicked GUID is first looked up among the groups and then among the clients of the
@@ -1042,12 +1042,12 @@ public partial class Admin_Billing : System.Web.UI.Page
         else
             dsRepBilling.Data = strXmlData.Substring(38);
 
-        Object[] userStatusTest = (Object[]) Serv.APIGetUserState(UserID);
+        Object[] objUserState = (Object[]) Serv.APIGetUserState(UserID);
         // Element 28 of the state array is read as the client's currency and is appended to every
         // amount in gvRepBilling_RowDataBound. It must be set before gvRepBilling.DataBind below,
         // because the row handler runs during that call and would otherwise print an empty
         // currency.
-        UserCurr = (string)userStatusTest[28];
+        UserCurr = (string)objUserState[28];
         dsRepBilling.DataBind();
         gvRepBilling.DataBind();
         gvRepBilling.Visible = true;

@@ -438,7 +438,7 @@ public partial class Admin_spamrules : System.Web.UI.Page
             //контекст поиска и содержание тэга лежат в одной ячейке-пытаемся 
             //и раздробить на составляющие в другие ячейки
             string Dlmtr = ", ";
-            bool dlmtr = false;
+            bool bDlmtr = false;
             // The cell holds the numeric context bits before it is overwritten with names. Names
             // are listed as receiver, sender, subject, body, and the ", " separator is added only
             // between names. For example, 10 gives "receiver, subject".
@@ -447,37 +447,37 @@ public partial class Admin_spamrules : System.Web.UI.Page
             if ((iCon & 0x00000008) == 0x00000008)
             {
                 e.Row.Cells[2].Text+= Resources.tiportal.Rep_Receiver;
-                dlmtr = true;
+                bDlmtr = true;
             }
             if ((iCon & 0x00000004) == 0x00000004)
             {
                 //если после предыдущего контекста уже были вставлены символы 
                 //разделителя - надо их разместить чтобы не прилипал контекст 
                 //к символам разделителя предыдущего контекста
-                if (dlmtr) 
+                if (bDlmtr) 
                 {
                     e.Row.Cells[2].Text += Dlmtr;
                 }
                 e.Row.Cells[2].Text += Resources.tiportal.Rep_Sender;
-                dlmtr = true;
+                bDlmtr = true;
             }
             if ((iCon & 0x00000002) == 0x00000002) 
             {
-                if (dlmtr) 
+                if (bDlmtr) 
                 { 
                     e.Row.Cells[2].Text += Dlmtr; 
                 }
                 e.Row.Cells[2].Text += Resources.tiportal.Rep_Subject;
-                dlmtr = true;
+                bDlmtr = true;
             }
             if ((iCon & 0x00000001) == 0x00000001) 
             {
-                if (dlmtr) 
+                if (bDlmtr) 
                 {
                     e.Row.Cells[2].Text += Dlmtr;
                 }
                 e.Row.Cells[2].Text += Resources.tiportal.Rep_Content;
-                dlmtr= true;
+                bDlmtr = true;
             }
             //тэг-по картинке
             Image imgTagType = new Image();

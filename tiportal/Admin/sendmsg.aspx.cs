@@ -15,16 +15,16 @@ public partial class Admin_sendmsg : System.Web.UI.Page
             // instead.
             if (Request.QueryString["action"] == "client" && (string)Session["ClientGUID"] != null)
             {
-                string cname = (string)Session["ClientGUID"];
-                ListItem item = ddlUser.Items.FindByValue(cname);
+                string clientGuid = (string)Session["ClientGUID"];
+                ListItem item = ddlUser.Items.FindByValue(clientGuid);
                 if (item != null)
                 {
                     // The group is selected first; the client list filled in OnInit comes from the
                     // first group, and the client is only preselected if it was found in that
                     // list.
-                    string gg = TIPortal.GroupUI.GetGroupGuidByClientName(cname);
-                    ListItem gitem = ddlUserGroup.Items.FindByValue(gg);
-                    ddlUserGroup.SelectedIndex = ddlUserGroup.Items.IndexOf(gitem);
+                    string groupGuid = TIPortal.GroupUI.GetGroupGuidByClientName(clientGuid);
+                    ListItem groupItem = ddlUserGroup.Items.FindByValue(groupGuid);
+                    ddlUserGroup.SelectedIndex = ddlUserGroup.Items.IndexOf(groupItem);
                     ddlUser.SelectedIndex = ddlUser.Items.IndexOf(item);
                 }
             }
