@@ -310,9 +310,9 @@ public partial class Admin_CurrStat : System.Web.UI.Page
         {
             for (int j = 0; j < ent.GetUpperBound(0) + 1; j++)
             {
-                object[] etnUnit = (object[])ent[j];
-                string TrafUserName = (string)etnUnit[0];
-                string TrafGUID = (string)etnUnit[1];
+                object[] entUnit = (object[])ent[j];
+                string TrafUserName = (string)entUnit[0];
+                string TrafGUID = (string)entUnit[1];
                 ddList2.Items.Add(new ListItem(TrafUserName, TrafGUID));
 
             }

@@ -173,14 +173,14 @@ public partial class Admin_Proxy : System.Web.UI.Page
         {
             for (int j = 0; j < ent.GetUpperBound(0) + 1; j++)
             {
-                object[] etnUnit = (object[])ent[j];
-                string TrafGUID = (string)etnUnit[1];
-                string TrafUserName = (string)etnUnit[0];
+                object[] entUnit = (object[])ent[j];
+                string TrafGUID = (string)entUnit[1];
+                string TrafUserName = (string)entUnit[0];
                 // An empty group value lists only clients whose group slot is null; any other
                 // group lists every returned entry.
                 if (GrGUID == "")
                 {
-                    string tmpGr = (string)etnUnit[2];
+                    string tmpGr = (string)entUnit[2];
                     if (tmpGr == null)
                     {
                         ddlFChAbon.Items.Add(new ListItem(TrafUserName, TrafGUID));

@@ -24,7 +24,7 @@
             TIMonitor.ColumnsList.GetHeader(lbColumns.Items);
             // The groups come from the service, which answers an administrator only.
             if (TIPortal.TI.IsAdmin())
-                TIPortal.GroupUI.FillddList(ddlGroups, TIPortal.GroupUI.GetGroupListWithEmtpy());
+                TIPortal.GroupUI.FillddList(ddlGroups, TIPortal.GroupUI.GetGroupListWithEmpty());
         }
         lblBits.Text = shed.GetValues();
     }

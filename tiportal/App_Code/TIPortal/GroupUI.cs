@@ -113,7 +113,7 @@ namespace TIPortal {
 		/// Unlike GetGroupList, lists every group whether or not it has users, with "out of group"
 		/// always first.
 		/// </summary>
-		public static System.Web.UI.WebControls.ListItemCollection GetGroupListWithEmtpy() {
+		public static System.Web.UI.WebControls.ListItemCollection GetGroupListWithEmpty() {
 			ITrafInspAdmin TI = TIIdentity.Current.TIService();
 
 			string strXml = (string)TI.APIGetListXML(APIListType.APIListTypeUserGroup,
