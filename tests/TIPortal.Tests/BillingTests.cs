@@ -110,6 +110,16 @@ namespace TIPortal.Tests
         }
 
         [Fact]
+        public void BillingShowsTheClientItNamesNotTheOneChosenOnAddCash()
+        {
+            var b = site.SignedOn("admin");
+            Petrov_(b);
+            var page = Report(b, Office, Ivanov, "btnPayShow", "Payments");
+            Assert.Contains(">Client: ivanov<", page.Html);
+            Assert.Contains(Rows(page), r => r.Contains("Top-up at the desk"));
+        }
+
+        [Fact]
         public void BillingDrillsDownFromGroupsToAClientsLogAndBackUp()
         {
             var b = site.SignedOn("admin");

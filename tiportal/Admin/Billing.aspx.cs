@@ -26,9 +26,6 @@ public partial class Admin_Billing : System.Web.UI.Page
         // Проверяем права доступа на страницу , работа пользователя с этого IP
         if (TIPortal.TI.IsAdmin())	// Начало блока 1
         {
-        // Получаем guid для отображения информации о группе
-            string ClientGuid = (string) Session["ClientGUID"];
-            string strGuid = "";
         // Блок одноразовых действий при первой загрузки страницы
             if (!IsPostBack)
             {
@@ -90,17 +87,8 @@ public partial class Admin_Billing : System.Web.UI.Page
             }
             else //Это после первой загрузки страницы
             {
-        // Пользователь прешел на эту страницу с клиентской страницы
-                if (ClientGuid != null)
-                {
-                    strGuid = ClientGuid;
-                }
-                else
-                {
-                    strGuid = ddlUser.SelectedValue;
-                }
                 // Сохраняем id выбранного пользователя
-                UserID = strGuid;
+                UserID = ddlUser.SelectedValue;
                 if (pnlSummary.Visible)
                 {
                     // On postback the summary panel is rebuilt before any event handler runs,
