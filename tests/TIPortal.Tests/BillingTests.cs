@@ -66,17 +66,19 @@ namespace TIPortal.Tests
             Assert.Equal(balance + 12.25, Amount(page, "TarifBalance"), 6);
         }
 
-        [Fact]
-        public void TopUpGoesToTheShownClientWhenTheGroupListChanged()
+        [Theory]
+        [InlineData(true, "petrov")]
+        [InlineData(false, "ivanov")]
+        public void TopUpGoesToTheShownClientWhenTheGroupListChanged(bool choose, string shown)
         {
             var b = site.SignedOn("admin");
-            var page = Petrov_(b);
+            var page = choose ? Petrov_(b) : b.Get("Admin/Add_cash.aspx");
             double cash = Amount(page, "TarifCash");
             page = b.PostBack(page, new() { [P + "ddlUserGroup"] = Sales }, P + "ddlUserGroup");
-            Assert.Equal("petrov", Span(page, "DisplayName"));
+            Assert.Equal(shown, Span(page, "DisplayName"));
 
             page = TopUp(page, b, "3", "");
-            Assert.Equal("petrov", Span(page, "DisplayName"));
+            Assert.Equal(shown, Span(page, "DisplayName"));
             Assert.Equal(cash + 3, Amount(page, "TarifCash"), 6);
         }
 
@@ -205,6 +207,12 @@ namespace TIPortal.Tests
             Assert.True(states.Count >= 3 && states.Count < all.Count, string.Join(",", states));
             for (int i = 1; i < states.Count; i++)
                 Assert.NotEqual(states[i - 1], states[i]);
+
+            // From before ivanov's row of 40 days ago: the first row kept of today shows its date,
+            // though the day changed on a row that was dropped.
+            var page = b.PostBack(Report(b, Office, Ivanov, "btnWorkShow", "Work"), new() {
+                [P + "txbFDateStart"] = DateTime.Today.AddDays(-41).ToString("d", CultureInfo.GetCultureInfo("en-US")), [P + "btnWorkShow"] = "Work" });
+            Assert.Contains(">" + DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture) + "<", Rows(page)[1]);
         }
 
         [Theory]

@@ -88,10 +88,12 @@ public partial class Admin_Add_cash : System.Web.UI.Page
 			}
 			else
 			{
+				// Without a chosen client, the client the page last showed; a group change may
+				// have refilled the list since.
 				if (strClient != null)
 					UserID = strClient;
 				else
-					UserID = ddlFChAbon.SelectedValue;
+					UserID = (string)ViewState["UserID"] ?? ddlFChAbon.SelectedValue;
 			}
 
 		    // Empty when the chosen group has no clients, so there is no state to show.
@@ -194,6 +196,7 @@ public partial class Admin_Add_cash : System.Web.UI.Page
 	/// </summary>
 	private void BindUserInfo()
 	{
+		ViewState["UserID"] = UserID;
         object[] state = (object[])Serv.APIGetUserState(UserID);        
         
         object[] attrs =

@@ -1084,7 +1084,8 @@ public partial class Admin_Billing : System.Web.UI.Page
                 // Перенос узла в работу
                 xNode = xDocWork.ImportNode(xnList.Item(iNum), true);
                 // Вставляем описание день если менялся день
-                if (xnList.Item(iNum).SelectSingleNode("UserLog_Time").InnerText.Substring(0, 8) != xnList.Item(iNum - 1).SelectSingleNode("UserLog_Time").InnerText.Substring(0, 8))
+                // The day is compared with the last row kept: it may have changed on a dropped row.
+                if (xnList.Item(iNum).SelectSingleNode("UserLog_Time").InnerText.Substring(0, 8) != xDocWork.DocumentElement.LastChild.SelectSingleNode("UserLog_Time").InnerText.Substring(0, 8))
                 {
                     // Создаем Элемент
                     xElement = xDocWork.CreateElement("Date");
