@@ -132,23 +132,23 @@ public partial class Admin_NetStat : System.Web.UI.Page
     private ulong GetMaxVal(DataTable tbl, string s_clmn)
     {
         ulong ul_maxval = 0;
-        ulong b;
-        string s;
+        ulong ul_val;
+        string s_val;
         foreach (DataRow row in tbl.Rows)
         {
-            s = (string)row[s_clmn];
+            s_val = (string)row[s_clmn];
             try
             {
-                b = ulong.Parse(s);
+                ul_val = ulong.Parse(s_val);
             }
             catch (Exception ex)
             {
                 MsgShow(Resources.tiportal.MasterMenu_Error + strColon + strSpace + ex.Message);
                 continue;
             }
-            if (b > ul_maxval)
+            if (ul_val > ul_maxval)
             {
-                ul_maxval = b;
+                ul_maxval = ul_val;
             }
         }//endforeach
         return ul_maxval;
@@ -867,9 +867,9 @@ public partial class Admin_NetStat : System.Web.UI.Page
             }
 
             string hostUrl = "";
-            bool b;
-            System.Web.UI.DataBinder.GetDataItem(e.Row, out b);
-            if (b)
+            bool bFound;
+            System.Web.UI.DataBinder.GetDataItem(e.Row, out bFound);
+            if (bFound)
             {
                 hostUrl = (string)(System.Web.UI.DataBinder.Eval(e.Row.DataItem, "NetStatLog_Host"));
             }

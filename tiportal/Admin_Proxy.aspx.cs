@@ -314,13 +314,13 @@ public partial class Admin_Proxy : System.Web.UI.Page, IRequiresSessionState
                 uri = relURI.Substring(0, 30) + ".." + relURI.Substring(relURI.Length - 8);
             string text = host + uri;
 
-            HyperLink l = new HyperLink();
-            l.Text = HttpUtility.HtmlEncode(text);
-            l.ToolTip = request;
-            l.NavigateUrl = request;
-            l.Target = "_blank";
+            HyperLink link = new HyperLink();
+            link.Text = HttpUtility.HtmlEncode(text);
+            link.ToolTip = request;
+            link.NavigateUrl = request;
+            link.Target = "_blank";
             // The request link is placed in column 7, matching the header set above.
-            e.Row.Cells[7].Controls.Add(l);//'Request col = 7
+            e.Row.Cells[7].Controls.Add(link);//'Request col = 7
         }
     }
 

@@ -75,12 +75,12 @@ public partial class Admin_Billing : System.Web.UI.Page
                 valToDate2.ErrorMessage = Resources.tiportal.Form_DateError;
 
             // Восстанавливаем сохраненное состояние флажка расчета
-                string TiTabAdmin = TIPortal.TiUtil.GetCookieXmlString(Request, "Bill", "cbCalcSumm");
-                if (TiTabAdmin != null)
+                string strCalcSumm = TIPortal.TiUtil.GetCookieXmlString(Request, "Bill", "cbCalcSumm");
+                if (strCalcSumm != null)
                 {
                     // The cookie value must be "True" or "False"; any other text makes bool.Parse
                     // throw.
-                    cbCalcSumm.Checked = bool.Parse(TiTabAdmin);
+                    cbCalcSumm.Checked = bool.Parse(strCalcSumm);
                 }
 
                 FillPnlSummary(ddlUserGroup);

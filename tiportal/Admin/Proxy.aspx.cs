@@ -180,8 +180,8 @@ public partial class Admin_Proxy : System.Web.UI.Page
                 // group lists every returned entry.
                 if (GrGUID == "")
                 {
-                    string tmpGr = (string)entUnit[2];
-                    if (tmpGr == null)
+                    string UserGroup = (string)entUnit[2];
+                    if (UserGroup == null)
                     {
                         ddlFChAbon.Items.Add(new ListItem(TrafUserName, TrafGUID));
                     }

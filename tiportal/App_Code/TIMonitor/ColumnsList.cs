@@ -31,8 +31,8 @@ namespace TIMonitor {
                 string strClientBalans = "Balans";
                 string strClientSpeed = "Speed";
                 string strClientSpeedPack = "SpeedPack";
-                string strClientRxTraf = "RxBytes";
-                string strClientTxTraf = "TxBytes";
+                string strClientRxBytes = "RxBytes";
+                string strClientTxBytes = "TxBytes";
                 string strClientRxPackets = "RxPackets";
                 string strClientTxPackets = "TxPackets";
                 string strClientRxCacheBytes = "RxCacheBytes";
@@ -71,10 +71,8 @@ namespace TIMonitor {
                 licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderBalans, strClientBalans));
                 licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderSpeed, strClientSpeed));
                 licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderSpeedPack, strClientSpeedPack));
-                // The RxBytes and TxBytes keys are held in variables named RxTraf and TxTraf; the
-                // key string is what counts.
-                licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderRxBytes, strClientRxTraf));
-                licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderTxBytes, strClientTxTraf));
+                licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderRxBytes, strClientRxBytes));
+                licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderTxBytes, strClientTxBytes));
                 licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderRxPackets, strClientRxPackets));
                 licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderTxPackets, strClientTxPackets));
                 licHeader.Add(new System.Web.UI.WebControls.ListItem(Resources.tiportal.AdminMonitor_HeaderRxCacheBytes, strClientRxCacheBytes));

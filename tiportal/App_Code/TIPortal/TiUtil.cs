@@ -63,24 +63,24 @@ namespace TIPortal {
 		/// type.
 		/// </summary>
 		public static APITraffBillType GetAPIBillType(string strAPIBillType) {
-			APITraffBillType ex = TrafInsp.APITraffBillType.APITraffBillTypeIn;
+			APITraffBillType billType = TrafInsp.APITraffBillType.APITraffBillTypeIn;
 			switch(strAPIBillType) {
 				case "APITraffBillTypeIn":
-					ex = TrafInsp.APITraffBillType.APITraffBillTypeIn;
+					billType = TrafInsp.APITraffBillType.APITraffBillTypeIn;
 					break;
 				case "APITraffBillTypeOut":
-					ex = TrafInsp.APITraffBillType.APITraffBillTypeOut;
+					billType = TrafInsp.APITraffBillType.APITraffBillTypeOut;
 					break;
 				case "APITraffBillTypeSumm":
-					ex = TrafInsp.APITraffBillType.APITraffBillTypeSumm;
+					billType = TrafInsp.APITraffBillType.APITraffBillTypeSumm;
 					break;
 				case "APITraffBillTypeMax":
-					ex = TrafInsp.APITraffBillType.APITraffBillTypeMax;
+					billType = TrafInsp.APITraffBillType.APITraffBillTypeMax;
 					break;
 				default :
 					break;
 			}
-			return ex;
+			return billType;
 		}
 		#endregion
 
