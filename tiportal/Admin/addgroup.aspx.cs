@@ -133,9 +133,9 @@ public partial class Admin_addgroup : System.Web.UI.Page
         tbNote.Text = (string)attrBuf[0];
         cbBillDefault.Checked = (bool)attrBuf[1];
         rblBillType.SelectedIndex = (int)attrBuf[2];
-        ntbPrice.Text = ((double)attrBuf[3]).ToString("f2");
-        ntbTrafEx.Text = ((double)attrBuf[4]).ToString("f3");
-        ntbPriceTime.Text = ((double)attrBuf[5]).ToString("f2");
+        ntbPrice.Text = ((double)attrBuf[3]).ToString(TIPortal.TiUtil.strFF2);
+        ntbTrafEx.Text = ((double)attrBuf[4]).ToString(TIPortal.TiUtil.strFF3);
+        ntbPriceTime.Text = ((double)attrBuf[5]).ToString(TIPortal.TiUtil.strFF2);
         // A false daily flag selects the hourly option at index 0, and true selects the daily
         // option at index 1.
         rblTimeDaily.SelectedIndex = ((bool)attrBuf[6]) == false ? 0:1;
