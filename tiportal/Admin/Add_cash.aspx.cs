@@ -248,8 +248,7 @@ public partial class Admin_Add_cash : System.Web.UI.Page
 		    // it here; the new total, not the increment, is sent back together with the unchanged
 		    // condition.
 		    double NewCash = double.Parse(txbFCashToAdd.Text);
-            string UserGUID = UserID;
-            object[] state = (object[])Serv.APIGetUserState(UserGUID);
+            object[] state = (object[])Serv.APIGetUserState(UserID);
             string Curr = (string)state[28];
 	        double CashBalance = (double)state[8];
 	        CashBalance += NewCash;
@@ -258,7 +257,7 @@ public partial class Admin_Add_cash : System.Web.UI.Page
             string Operator = TrafInsp.TIIdentity.Current.LoginName;
             string Note = AdmNote.Value;
 
-            Serv.APISetUserState(UserGUID, CashBalance, CurCond, Operator, Note);
+            Serv.APISetUserState(UserID, CashBalance, CurCond, Operator, Note);
  
             // Redirecting ends the postback so a browser refresh cannot submit the same top-up
             // twice, and the amount is shown from the query string.

@@ -202,8 +202,6 @@ public partial class Admin_Proxy : System.Web.UI.Page
     {
         object[] Params;
         Params = (object[])(Serv.APIGetUserState(UserID));
-        object[] UserServ = (object[])Serv.APIGetAttr((TrafInsp.APIObjectType)TrafInsp.TIIdentity.APIObjectTypes.TypeUser,
-            UserID, new string[] { "User_ServiceMask" });
         DisplayName.Text = (string)Params[0];
         TarifStartTitle.Text = Resources.tiportal.UserTraffic_TarifStartTitle;
         DateTime TStart = (DateTime)Params[13];
